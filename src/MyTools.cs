@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members, so it holds no state or behaviour.
+/// </summary>
+public class MyTools
+{
+}
