@@ -378,7 +378,7 @@ public class XiDachManager : MonoBehaviour
                 if(UIManager.Instance.lstRoom[i] != null)
                 {
                     UIManager.Instance.lstRoom[i].SetActive(true);
-                    UIManager.Instance.lstRoom[i].GetComponent<RoomObj>().SetInfoRoom(gameRooms[i]["roomId"].AsInt, gameRooms[i]["bet"].AsLong, gameRooms[i]["currentPlayer"].AsInt, gameRooms[i]["maxPlayer"].AsInt, gameRooms[i]["isPassword"].AsInt, UIManager.Instance.roomType);
+                    UIManager.Instance.lstRoom[i].GetComponent<XDRoomObj>().SetInfoRoom(gameRooms[i]["roomId"].AsInt, gameRooms[i]["bet"].AsLong, gameRooms[i]["currentPlayer"].AsInt, gameRooms[i]["maxPlayer"].AsInt, gameRooms[i]["isPassword"].AsInt, UIManager.Instance.roomType);
                 }
             }
         }
