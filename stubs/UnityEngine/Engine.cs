@@ -25,10 +25,11 @@ namespace UnityEngine
         /// <summary>Host hooks: what the screen shows, and the parts of a scene built on demand.</summary>
         public static Action<string> Output = Console.WriteLine;
         public static Action<GameObject, bool> OnActiveChanged;
-        public static Action<UI.Text, string> OnTextChanged;
+        public static Action<Component, string> OnTextChanged;
         public static Action<Transform> OnMoved;
         public static Func<GameObject, Type, Component> MissingComponent;
-        public static Func<Transform, bool> MissingChild;
+        /// <summary>Makes the missing child (by name, or the next by index when name is null); false when it can't.</summary>
+        public static Func<Transform, string, bool> MissingChild;
         /// <summary>Builds the named scene's objects; called when a scene load takes effect.</summary>
         public static Action<string> BuildScene;
 
@@ -45,7 +46,7 @@ namespace UnityEngine
         internal static void ActiveChanged(GameObject g, bool v) { OnActiveChanged?.Invoke(g, v); }
         internal static void Moved(Transform t) { OnMoved?.Invoke(t); }
         internal static void Reparented(Transform t) { }
-        internal static void TextChanged(UI.Text t, string v) { OnTextChanged?.Invoke(t, v); }
+        internal static void TextChanged(Component t, string v) { OnTextChanged?.Invoke(t, v); }
 
         /// <summary>Runs an action on the frame loop (socket replies, downloads).</summary>
         public static void Post(Action a) { mainThread.Enqueue(a); }
@@ -91,6 +92,16 @@ namespace UnityEngine
         {
             if (!b.awoken) { b.awoken = true; Call(b, "Awake"); }
             if (b.alive && b.enabled && b.gameObject.activeInHierarchy) Call(b, "OnEnable");
+        }
+        /// <summary>Adds a component, letting the host set its fields before Awake (as a scene's are).</summary>
+        public static Component AddComponent(GameObject g, Type type, Action<Component> configure)
+        {
+            Component c = (Component)Activator.CreateInstance(type);
+            c.Attach(g);
+            g.components.Add(c);
+            configure?.Invoke(c);
+            Added(c);
+            return c;
         }
         internal static void Added(Component c)
         {

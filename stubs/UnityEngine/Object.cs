@@ -87,6 +87,7 @@ namespace UnityEngine
             foreach (Component c in components) if (c.alive && c is T t) return t;
             return Engine.MissingComponent != null ? Engine.MissingComponent(this, typeof(T)) as T : null;
         }
+        public T[] GetComponents<T>() where T : class { return components.Where(c => c.alive).OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>() where T : class
         {
             foreach (Component c in components) if (c.alive && c is T t) return t;
@@ -98,14 +99,7 @@ namespace UnityEngine
             return null;
         }
         public T AddComponent<T>() where T : Component, new() { return (T)AddComponent(typeof(T)); }
-        public Component AddComponent(Type type)
-        {
-            Component c = (Component)Activator.CreateInstance(type);
-            c.Attach(this);
-            components.Add(c);
-            Engine.Added(c);
-            return c;
-        }
+        public Component AddComponent(Type type) { return Engine.AddComponent(this, type, null); }
 
         public static GameObject Find(string name)
         {
@@ -170,10 +164,15 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index)
         {
-            while (index >= children.Count && Engine.MissingChild != null && Engine.MissingChild(this)) { }
+            while (index >= children.Count && Engine.MissingChild != null && Engine.MissingChild(this, null)) { }
             return children[index];
         }
-        public Transform Find(string n) { return children.FirstOrDefault(c => c.name == n); }
+        public Transform Find(string n)
+        {
+            Transform found = children.FirstOrDefault(c => c.name == n);
+            if (found == null && Engine.MissingChild != null && Engine.MissingChild(this, n)) found = children.FirstOrDefault(c => c.name == n);
+            return found;
+        }
         public void SetAsLastSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Add(this); } }
         public void SetAsFirstSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Insert(0, this); } }
         public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }

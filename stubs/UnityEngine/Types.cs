@@ -175,7 +175,7 @@ namespace UnityEngine
         public Rect rect { get; private set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, alive = true, name = "sprite " + rect.width + "x" + rect.height };
+            return new Sprite { texture = texture, rect = rect, alive = true, name = texture.name + " " + rect.width + "x" + rect.height };
         }
         public Sprite() { alive = true; }
     }

@@ -58,7 +58,7 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         string _text = string.Empty;
-        public string text { get { return _text; } set { _text = value ?? string.Empty; } }
+        public string text { get { return _text; } set { string v = value ?? string.Empty; if (v != _text) { _text = v; Engine.TextChanged(this, v); } } }
     }
 
     public class Toggle : Selectable

@@ -1,0 +1,72 @@
+// The console host's scenes, one method a scene: the objects the code finds by name or tag, the
+// scripts, and what starts hidden. Everything else is wired by Scenes.cs.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ConsoleHost
+{
+    public partial class Host
+    {
+        static Host()
+        {
+            // Lobby (TaiXiu): sizes as the scripts index them.
+            foreach (var (field, n) in new (string, int)[]
+            {
+                ("GameManager.allGamePlay", 5), ("GameManager.btnButton", 2), ("btnOrderMiniPoker", 3), ("btnOrderMini3Cay", 3),
+                ("btnOrderMiniBomTan", 3), ("btnOrderMiniCaoThap", 5), ("lightButtonOrderGold", 3), ("lightButtonOrderSilver", 3),
+                ("lightButtonOrderGoldMiniCaoThap", 5), ("lightButtonOrderSilverMiniCaoThap", 5), ("btnPanelSeeInfo", 4),
+                ("panelSeeInfo", 4), ("txtMoneyWinBomTan", 3), ("btnOtherGame", 6), ("iconGame", 6), ("diamondElement", 9),
+                ("btnDuongElement", 20), ("panelButtonDongDatCuocElement", 20), ("_btnChangeBet", 3), ("diamondImage", 7),
+            }) Sizes[field] = n;
+            foreach (string f in new[] { "panelNhapTen", "panelLoadAutoLogin", "buttonBack", "imgCapcha", "panelChangeLink" }) Hidden.Add(f);
+        }
+
+        void BuildLogIn(List<GameObject> roots)
+        {
+            // Managers runs first (the project's script order): the other scripts listen through it.
+            GameObject managers = Root(roots, "Managers", typeof(Managers));
+            GameObject canvas = Root(roots, "Canvas");
+            GameObject login = Named("LogIn", canvas, typeof(LogIn));
+            Named("Logo", canvas, typeof(LogoChangeLink));
+            GameObject reconnecting = Named("Reconnecting", canvas);
+            reconnecting.SetActive(false);
+            GameObject txtLog = Named("txtLog", canvas);
+            GameObject dialog = Named("Panel_Dialog", canvas);
+            GameObject txtTenDN = Named("txtTenDN", canvas);
+            txtTenDN.tag = "txtTenDN";
+            LogIn script = login.GetComponent<LogIn>();
+            Set(script, "txtLog", txtLog.AddComponent<Text>());
+            Set(script, "panelRegister", Named("PanelRegister", canvas));
+            Set(script, "panelLogIn", Named("PanelLogIn", canvas));
+            Set(script, "panelDialog", dialog);
+            Set(script, "txtDiaLog", dialog.transform.GetChild(0).GetChild(2).gameObject.AddComponent<Text>());
+            Set(script, "txtTenDN", txtTenDN.AddComponent<InputField>());
+
+            Set(managers.GetComponent<Managers>(), "LogIn", login);
+            Set(managers.GetComponent<Managers>(), "panelReconnecting", reconnecting);
+        }
+
+        void BuildTaiXiu(List<GameObject> roots)
+        {
+            Root(roots, "Managers", typeof(Managers));
+            GameObject canvas = Root(roots, "Canvas");
+            Named("GameManager", canvas, typeof(GameManager), typeof(DoProgress));
+            Named("UIManager", canvas, typeof(UIManager));
+            Named("ProfileUser", canvas, typeof(ProfileUser));
+            Named("KimCuongManager", canvas, typeof(KimCuongManager));
+            Named("MoneyTopHu", canvas, typeof(MoneyTopHu));
+            Named("ThongKeDaiLyManager", canvas, typeof(ThongKeDaiLyManager));
+        }
+
+        void BuildTables(List<GameObject> roots)
+        {
+            Root(roots, "Managers", typeof(Managers));
+            GameObject canvas = Root(roots, "Canvas");
+            Named("UIManager", canvas, typeof(UIManager));
+            Named("XiDachManager", canvas, typeof(XiDachManager));
+            Named("ThreeTreesManager", canvas, typeof(ThreeTreesManager));
+            Named("SlotMachine3x5Manager", canvas, typeof(SlotMachine3x5Manager));
+        }
+    }
+}
