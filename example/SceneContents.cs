@@ -40,9 +40,13 @@ namespace ConsoleHost
             Set(script, "panelRegister", Named("PanelRegister", canvas));
             Set(script, "panelLogIn", Named("PanelLogIn", canvas));
             Set(script, "panelDialog", dialog);
+            dialog.transform.localPosition = new Vector3(0, 2000, 0);
             Set(script, "txtDiaLog", dialog.transform.GetChild(0).GetChild(2).gameObject.AddComponent<Text>());
             Set(script, "txtTenDN", txtTenDN.AddComponent<InputField>());
 
+            foreach (string panel in new[] { "panelQuenMK", "panelNhapCode_QuenMK" })
+                Set(script, panel, Named(panel, login));
+            script.panelQuenMK.transform.localPosition = script.panelNhapCode_QuenMK.transform.localPosition = new Vector3(0, 3000, 0);
             Set(managers.GetComponent<Managers>(), "LogIn", login);
             Set(managers.GetComponent<Managers>(), "panelReconnecting", reconnecting);
         }

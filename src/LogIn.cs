@@ -146,7 +146,7 @@ public class LogIn : MonoBehaviour
 	{
 		var result = JSON.Parse(packet.ToString());
 		GameObject close_panel_Dialog = null;
-		close_panel_Dialog = GameObject.Find("Panel_DIalog");
+		close_panel_Dialog = GameObject.Find("Panel_Dialog");
 
 		if (close_panel_Dialog != null)
 		{

@@ -115,6 +115,7 @@ public class ProfileUser : MonoBehaviour
         Managers.Instance.ClientListenEventFromServer("get_money_transfer_log", GET_MONEY_TRANSFER_LOG);
         Managers.Instance.ClientListenEventFromServer("get_details_nickname", get_details_nickname);
         Managers.Instance.ClientListenEventFromServer("change_user_state", change_user_state);
+        Managers.Instance.ClientListenEventFromServer("logout", OnLogOut);
         #endregion
 
         if (txtNickname != null)

@@ -61,17 +61,29 @@ namespace Tests
     /// <summary>One run of the console host against the server stand-in, with its own PlayerPrefs.</summary>
     public sealed class Client : IDisposable
     {
-        public Host Host { get; }
+        public Host Host { get; private set; }
+        readonly ServerFixture server;
         readonly string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
         int mark;
 
         public Client(ServerFixture server, bool start = true)
         {
+            this.server = server;
             PlayerPrefs.Path = prefs;
             PlayerPrefs.Reload();
             Host = new Host { Echo = false };
             Host.PointAt("127.0.0.1", server.Port.ToString(), "http");
             if (start) { Host.Start(); Expect("Conected !!!"); }
+        }
+
+        /// <summary>Closes the player and starts it again, keeping its PlayerPrefs.</summary>
+        public Client Restart()
+        {
+            Host.Execute("quit");
+            Host = new Host { Echo = false };
+            mark = 0;
+            Host.Start();
+            return this;
         }
 
         /// <summary>Runs host commands; what they print is looked for from here on.</summary>

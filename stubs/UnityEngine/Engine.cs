@@ -261,6 +261,7 @@ namespace UnityEngine
             while (mainThread.TryDequeue(out Action a)) Safe(a);
             foreach (MonoBehaviour b in Running()) if (!b.started && b.alive) { b.started = true; Call(b, "Start"); }
             fixedClock += Time.deltaTime;
+            bool fixedStep = fixedClock >= Time.fixedDeltaTime;
             while (fixedClock >= Time.fixedDeltaTime)
             {
                 fixedClock -= Time.fixedDeltaTime;
@@ -270,7 +271,8 @@ namespace UnityEngine
             RunCoroutines(false);
             foreach (Func<float, bool> t in tickers.ToList()) { bool more = true; Safe(() => more = t(Time.deltaTime)); if (!more) tickers.Remove(t); }
             RunCoroutines(true);
-            Input.EndFrame();
+            // A press or release stays readable until a fixed step has seen it (FixedUpdate reads it too).
+            if (fixedStep) Input.EndFrame();
             if (pendingScene != null)
             {
                 string scene = pendingScene;
