@@ -30,8 +30,8 @@ namespace ConsoleHost
             Engine.Reset();
             Engine.Output = Print;
             Engine.BuildScene = BuildScene;
-            Engine.OnTextChanged = (t, v) => { if (!building && !typing) Print("[text] " + t.name + " = " + v); };
-            Engine.OnActiveChanged = (g, v) => { if (!building && g.transform.parent != null) Print((v ? "[show] " : "[hide] ") + g.name); };
+            Engine.OnTextChanged = (t, v) => { if (!building && !typing) Print("[text] " + Label(t.transform) + " = " + v); };
+            Engine.OnActiveChanged = (g, v) => { if (!building && g.transform.parent != null && g.transform.parent.gameObject.activeInHierarchy) Print((v ? "[show] " : "[hide] ") + Label(g.transform)); };
             Engine.OnMoved = Moved;
             Engine.MissingComponent = MissingComponent;
             Engine.MissingChild = MissingChild;
@@ -128,7 +128,7 @@ namespace ConsoleHost
                 index = int.Parse(typeName.Substring(br + 1, typeName.IndexOf(']') - br - 1));
                 typeName = typeName.Substring(0, br);
             }
-            List<Component> found = Engine.AllComponents().Where(c => c.GetType().Name == typeName).ToList();
+            List<Component> found = Engine.AllComponents().Where(c => c.GetType().Name == typeName && c.gameObject.activeInHierarchy).ToList();
             if (index >= found.Count) throw new HostException("no " + typeName + (index > 0 ? "[" + index + "]" : string.Empty) + " in this scene");
             return (found[index], member);
         }
@@ -196,13 +196,20 @@ namespace ConsoleHost
 
         // ---------------- what the screen shows ----------------
 
+        /// <summary>An object's name, with its parent's where the name alone is not unique (a seat's "Ten").</summary>
+        static string Label(Transform t)
+        {
+            if (t.parent == null || Engine.Roots().SelectMany(Engine.Tree).Count(g => g.name == t.name) < 2) return t.name;
+            return t.parent.name + "/" + t.name;
+        }
+
         /// <summary>Panels are shown and hidden by moving them: far off the canvas counts as hidden.</summary>
         void Moved(Transform t)
         {
             if (building || t.gameObject.GetComponent<HostPart>() == null) return;
             Vector3 p = t.localPosition;
             bool off = Math.Abs(p.x) >= 1000 || Math.Abs(p.y) >= 800;
-            Print((off ? "[hide] " : "[show] ") + t.name + " (moved to " + p.x + ", " + p.y + ")");
+            Print((off ? "[hide] " : "[show] ") + Label(t) + " (moved to " + p.x + ", " + p.y + ")");
         }
     }
 }

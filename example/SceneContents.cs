@@ -18,8 +18,19 @@ namespace ConsoleHost
                 ("lightButtonOrderGoldMiniCaoThap", 5), ("lightButtonOrderSilverMiniCaoThap", 5), ("btnPanelSeeInfo", 4),
                 ("panelSeeInfo", 4), ("txtMoneyWinBomTan", 3), ("btnOtherGame", 6), ("iconGame", 6), ("diamondElement", 9),
                 ("btnDuongElement", 20), ("panelButtonDongDatCuocElement", 20), ("_btnChangeBet", 3), ("diamondImage", 7),
+                // card tables
+                ("XiDachManager.lstCard", 52), ("XiDachManager.lstPlayer", 6), ("lstCardtoShare", 6), ("XDPlayerObj.lstCard", 5),
+                ("effectResult", 3), ("ThreeTreesManager.lstCard", 52), ("ThreeTreesManager.lstPlayer", 6), ("lstSelectBet", 10),
+                ("slotElement", 15), ("slotImage", 7), ("btnMucCuoc", 6),
             }) Sizes[field] = n;
-            foreach (string f in new[] { "panelNhapTen", "panelLoadAutoLogin", "buttonBack", "imgCapcha", "panelChangeLink" }) Hidden.Add(f);
+            Prefabs["roomPrefabs"] = new[] { typeof(XDRoomObj) };
+            Prefabs["slotHistoryElement"] = new[] { typeof(HistoryElement) };
+            Prefabs["SlotHitoryElement"] = new[] { typeof(HistoryElement) };
+            foreach (string f in new[] { "panelLoading", "panelDialog", "panel_3cay", "panel_XiDzach", "panel_DieuThuyen3x5", "panelSelectRoom",
+                "panelNhapMatKhau_JoinRoom", "panelCreateroom", "panelCreateRoom_Gold", "panelCreateRoom_Silver", "panelLeaveRoom",
+                "panelKickRoom", "panelReport", "ThreeTreesManager.panelHelp" }) Offscreen.Add(f);
+            foreach (string f in new[] { "panelNhapTen", "panelLoadAutoLogin", "buttonBack", "imgCapcha", "panelChangeLink",
+                "_btnBocBai", "_btnLatBai", "buttonReady", "buttonBatDau", "hatOfHost" }) Hidden.Add(f);
         }
 
         void BuildLogIn(List<GameObject> roots)
@@ -57,19 +68,21 @@ namespace ConsoleHost
             GameObject canvas = Root(roots, "Canvas");
             Named("GameManager", canvas, typeof(GameManager), typeof(DoProgress));
             Named("UIManager", canvas, typeof(UIManager));
+            Named("SlotMachine3x5Manager", canvas, typeof(SlotMachine3x5Manager));
             Named("ProfileUser", canvas, typeof(ProfileUser));
             Named("KimCuongManager", canvas, typeof(KimCuongManager));
             Named("MoneyTopHu", canvas, typeof(MoneyTopHu));
             Named("ThongKeDaiLyManager", canvas, typeof(ThongKeDaiLyManager));
         }
 
-        void BuildTables(List<GameObject> roots)
+        /// <summary>"XiDach" holds XiDachManager, "ThreeTrees" ThreeTreesManager: both listen to the same game_* events.</summary>
+        void BuildTables(List<GameObject> roots, bool xiDach)
         {
             Root(roots, "Managers", typeof(Managers));
             GameObject canvas = Root(roots, "Canvas");
             Named("UIManager", canvas, typeof(UIManager));
-            Named("XiDachManager", canvas, typeof(XiDachManager));
-            Named("ThreeTreesManager", canvas, typeof(ThreeTreesManager));
+            if (xiDach) Named("XiDachManager", canvas, typeof(XiDachManager));
+            else Named("ThreeTreesManager", canvas, typeof(ThreeTreesManager));
             Named("SlotMachine3x5Manager", canvas, typeof(SlotMachine3x5Manager));
         }
     }

@@ -30,6 +30,8 @@ namespace ConsoleHost
         static readonly Dictionary<string, int> Sizes = new Dictionary<string, int>();
         /// <summary>Fields whose object starts hidden in the scene.</summary>
         static readonly HashSet<string> Hidden = new HashSet<string>();
+        /// <summary>Panels the code shows and hides by moving them: they start off the canvas.</summary>
+        static readonly HashSet<string> Offscreen = new HashSet<string>();
         /// <summary>Fields holding a prefab (kept under an inactive holder), with the scripts it carries.</summary>
         static readonly Dictionary<string, System.Type[]> Prefabs = new Dictionary<string, System.Type[]>();
 
@@ -45,8 +47,8 @@ namespace ConsoleHost
             {
                 case "LogIn": BuildLogIn(roots); break;
                 case "TaiXiu": BuildTaiXiu(roots); break;
-                case "ThreeTrees":
-                case "XiDach": BuildTables(roots); break;
+                case "ThreeTrees": BuildTables(roots, false); break;
+                case "XiDach": BuildTables(roots, true); break;
             }
             while (unwired.Count > 0)
             {
@@ -150,6 +152,7 @@ namespace ConsoleHost
             GameObject g = Node(name, prefab ? prefabs : owner.gameObject);
             if (prefab) foreach (System.Type s in scripts) unwired.Add(g.AddComponent(s));
             if (Hidden.Contains(key) || Hidden.Contains(name)) g.SetActive(false);
+            if (Offscreen.Contains(key) || Offscreen.Contains(name)) g.transform.localPosition = new Vector3(0, 2000, 0);
             return Part(g, t);
         }
 

@@ -104,7 +104,7 @@ public class UIManager : MonoBehaviour
 
     void Start()
     {
-
+        Managers.Instance.ClientListenEventFromServer("user_report", OnReport);
     }
     /// <summary>
     /// Shows a panel by putting it back at its local origin. It needs a RectTransform on _g.

@@ -59,6 +59,7 @@ public class XDRoomObj : MonoBehaviour
 
     public void btnJoinRoom()
     {
+        UIManager.Instance.id_JoinRoom = id;
         if (isPassword == 0)
         {
             UIManager.Instance.btnJoinRoom_NoPass();

@@ -31,7 +31,7 @@ public class XiDachManager : MonoBehaviour
     [Header("Card")]
     public List<Sprite> lstCard = new List<Sprite>();
     /// <summary>
-    /// Room-list requests send this roomType field, not the argument given to GameRoomList.
+    /// GameRoomList stores its argument in roomType; room-list, join, ready and draw requests send it.
     /// </summary>
     List<int> lstCardResultFromServer = new List<int>();
 
@@ -107,6 +107,7 @@ public class XiDachManager : MonoBehaviour
 
     public void GameRoomList(int gametype)
     {
+        roomType = gametype;
 
         var data = new Dictionary<string, object>();
         data.Clear();
@@ -240,7 +241,7 @@ public class XiDachManager : MonoBehaviour
     public void btnRefresh()
     {
         DeActiveObject(UIManager.Instance.panelLoading);
-        GameRoomList(UIManager.Instance.gameType);
+        GameRoomList(UIManager.Instance.roomType);
     }
 
     /// <summary>
@@ -365,9 +366,9 @@ public class XiDachManager : MonoBehaviour
 
         if(status == 0)
         {
-            // Room rows are pooled in lstRoom and reused across refreshes. At most one new row is
-            // created per response.
-            if (UIManager.Instance.lstRoom.Count <= gameRooms.Count)
+            // Room rows are pooled in lstRoom and reused across refreshes. New rows are created
+            // until there is one for each room.
+            while (UIManager.Instance.lstRoom.Count < gameRooms.Count)
             {
                 var _g = Instantiate(UIManager.Instance.roomPrefabs, UIManager.Instance.contentRoom, false).gameObject;
                 UIManager.Instance.lstRoom.Add(_g);

@@ -42,6 +42,14 @@ namespace Tests
 
         public List<string> Log { get { lock (log) return log.ToList(); } }
 
+        /// <summary>Waits up to 5 s for a server log line that starts with the text.</summary>
+        public bool Logged(string start)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(5);
+            while (DateTime.UtcNow < end && !Log.Any(l => l.StartsWith(start))) Thread.Sleep(20);
+            return Log.Any(l => l.StartsWith(start));
+        }
+
         /// <summary>A line typed on the server's stdin (maintenance MESSAGE, drop).</summary>
         public void Say(string line) { server.StandardInput.WriteLine(line); server.StandardInput.Flush(); }
 
