@@ -23,6 +23,9 @@ namespace ConsoleHost
         readonly object gate = new object();
         public bool Echo = true;
         bool typing;
+        /// <summary>Texts changed, by the time of their last change: printed once they hold still for 0.1 s (a tween prints its end).</summary>
+        readonly Dictionary<Component, float> changed = new Dictionary<Component, float>();
+        readonly Dictionary<Component, string> shown = new Dictionary<Component, string>();
         public bool Quit { get; private set; }
 
         public Host()
@@ -30,7 +33,7 @@ namespace ConsoleHost
             Engine.Reset();
             Engine.Output = Print;
             Engine.BuildScene = BuildScene;
-            Engine.OnTextChanged = (t, v) => { if (!building && !typing) Print("[text] " + Label(t.transform) + " = " + v); };
+            Engine.OnTextChanged = (t, v) => { if (!building && !typing) changed[t] = Time.time; };
             Engine.OnActiveChanged = (g, v) => { if (!building && g.transform.parent != null && g.transform.parent.gameObject.activeInHierarchy) Print((v ? "[show] " : "[hide] ") + Label(g.transform)); };
             Engine.OnMoved = Moved;
             Engine.MissingComponent = MissingComponent;
@@ -64,6 +67,13 @@ namespace ConsoleHost
         public void Frame()
         {
             Engine.Frame(FrameTime);
+            foreach (var pair in changed.Where(p => Time.time - p.Value >= 0.1f).ToList())
+            {
+                changed.Remove(pair.Key);
+                string value = pair.Key is Text t ? t.text : ((InputField)pair.Key).text;
+                if (pair.Key != null && (!shown.TryGetValue(pair.Key, out string old) || old != value)) Print("[text] " + Label(pair.Key.transform) + " = " + value);
+                shown[pair.Key] = value;
+            }
             Thread.Sleep((int)(FrameTime * 1000));
         }
 
@@ -167,6 +177,7 @@ namespace ConsoleHost
             typing = true;
             input.text = parts.Length > 1 ? parts[1] : string.Empty;
             typing = false;
+            shown[input] = input.text;
         }
 
         void Show(string rest)

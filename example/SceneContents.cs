@@ -1,6 +1,7 @@
 // The console host's scenes, one method a scene: the objects the code finds by name or tag, the
 // scripts, and what starts hidden. Everything else is wired by Scenes.cs.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -22,7 +23,18 @@ namespace ConsoleHost
                 ("XiDachManager.lstCard", 52), ("XiDachManager.lstPlayer", 6), ("lstCardtoShare", 6), ("XDPlayerObj.lstCard", 5),
                 ("effectResult", 3), ("ThreeTreesManager.lstCard", 52), ("ThreeTreesManager.lstPlayer", 6), ("lstSelectBet", 10),
                 ("slotElement", 15), ("slotImage", 7), ("btnMucCuoc", 6),
+                // lobby games
+                ("imgDice", 3), ("sprDice", 6), ("sprSoiCau", 2), ("sprCards", 52), ("cardMiniPoker", 5), ("cardMini3Cay", 3),
+                ("reelBomTan", 3), ("sprBomTan", 6), ("col", 8), ("topHuElement", 6), ("MoneyTopHu.btnButton", 3), ("imgIconMoney", 2),
             }) Sizes[field] = n;
+            Children["col"] = 6;
+            foreach (var (field, script) in new[] { ("historyTaiXiuItem", typeof(TaiXiuHistoryElenment)), ("historyMiniPokerItem", typeof(PokerHistoryElement)),
+                ("historyMini3CayItem", typeof(HistoryElement)), ("historyCaoThapItem", typeof(HistoryElement)), ("historyBomTanItem", typeof(HistoryElement)) })
+                Prefabs[field] = new[] { script };
+            foreach (string f in new[] { "topTaiXiuItem", "itemTemplate", "topHuListItem", "moneyChangeLogItem", "itemThongKePanel" })
+                Prefabs[f] = new System.Type[0];
+            foreach (System.Type t in new[] { typeof(GameManager), typeof(ProfileUser), typeof(KimCuongManager), typeof(MoneyTopHu), typeof(ThongKeDaiLyManager), typeof(SlotMachine3x5Manager) })
+                ClosedPanels.Add(t);
             Prefabs["roomPrefabs"] = new[] { typeof(XDRoomObj) };
             Prefabs["slotHistoryElement"] = new[] { typeof(HistoryElement) };
             Prefabs["SlotHitoryElement"] = new[] { typeof(HistoryElement) };
@@ -66,7 +78,10 @@ namespace ConsoleHost
         {
             Root(roots, "Managers", typeof(Managers));
             GameObject canvas = Root(roots, "Canvas");
-            Named("GameManager", canvas, typeof(GameManager), typeof(DoProgress));
+            GameObject lobby = Named("GameManager", canvas, typeof(GameManager), typeof(DoProgress));
+            GameObject[] games = new[] { "PanelMiniPoker", "PanelMini3Cay", "PanelCaoThap", "PanelBomTan", "PanelKimCuong" }.Select(n => Named(n, lobby)).ToArray();
+            foreach (GameObject g in games) g.SetActive(false);
+            Set(lobby.GetComponent<GameManager>(), "allGamePlay", games);
             Named("UIManager", canvas, typeof(UIManager));
             Named("SlotMachine3x5Manager", canvas, typeof(SlotMachine3x5Manager));
             Named("ProfileUser", canvas, typeof(ProfileUser));

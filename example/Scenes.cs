@@ -30,6 +30,11 @@ namespace ConsoleHost
         static readonly Dictionary<string, int> Sizes = new Dictionary<string, int>();
         /// <summary>Fields whose object starts hidden in the scene.</summary>
         static readonly HashSet<string> Hidden = new HashSet<string>();
+        /// <summary>Children made up front where the code counts them (childCount) before reaching one.</summary>
+        static readonly Dictionary<string, int> Children = new Dictionary<string, int>();
+        /// <summary>Scripts whose panels and pop-ups (fields named so) start hidden.</summary>
+        static readonly HashSet<System.Type> ClosedPanels = new HashSet<System.Type>();
+        static readonly string[] PanelPrefixes = { "panel", "popup", "scroll", "allGamePlay", "allMiniGame", "objectHelp", "topTaiXiuPanel", "topHuListPanel", "thongKe", "txtTimeCountDown", "chitTiet", "khoaTaiKhoanDialog", "moneyChangeLogPanel" };
         /// <summary>Panels the code shows and hides by moving them: they start off the canvas.</summary>
         static readonly HashSet<string> Offscreen = new HashSet<string>();
         /// <summary>Fields holding a prefab (kept under an inactive holder), with the scripts it carries.</summary>
@@ -151,7 +156,11 @@ namespace ConsoleHost
             bool prefab = Prefabs.TryGetValue(key, out System.Type[] scripts) || Prefabs.TryGetValue(name, out scripts);
             GameObject g = Node(name, prefab ? prefabs : owner.gameObject);
             if (prefab) foreach (System.Type s in scripts) unwired.Add(g.AddComponent(s));
-            if (Hidden.Contains(key) || Hidden.Contains(name)) g.SetActive(false);
+            if (Hidden.Contains(key) || Hidden.Contains(name) || (ClosedPanels.Contains(owner.GetType()) && !name.StartsWith("panelMucCuoc") && PanelPrefixes.Any(name.StartsWith)))
+                g.SetActive(false);
+            string field = key.Substring(key.IndexOf('.') + 1);
+            if (Children.TryGetValue(field, out int children))
+                for (int i = 0; i < children; i++) Node(name + "/" + i, g).SetActive(false);
             if (Offscreen.Contains(key) || Offscreen.Contains(name)) g.transform.localPosition = new Vector3(0, 2000, 0);
             return Part(g, t);
         }

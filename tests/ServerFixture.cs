@@ -33,6 +33,7 @@ namespace Tests
             server = Process.Start(new ProcessStartInfo("node", $"stubs/server/server.js {Port}")
             {
                 WorkingDirectory = root, RedirectStandardOutput = true, RedirectStandardInput = true, UseShellExecute = false,
+                Environment = { ["TAI_XIU_BET_SECONDS"] = "5", ["TAI_XIU_RESULT_SECONDS"] = "3" },
             });
             server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (log) log.Add(e.Data); };
             server.BeginOutputReadLine();

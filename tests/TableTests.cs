@@ -94,7 +94,7 @@ namespace Tests
                 int room = RoomOf(banker.Call("game_create_room", new { roomType = 1, gameType = 13, bet = 1000, password = "" }, "game_join_room"));
                 ClickRoom(c, room);
                 c.Expect("[text] txtIdTable = " + room);
-                c.Do("click XiDachManager.btnReady").Expect("[text] txtResult = Chờ chủ phòng bắt đầu...");
+                c.Do("click XiDachManager.btnReady").Expect("\"game_ready\",{\"status\":0}");
                 Assert.Equal(0, banker.Call("game_start", new { roomType = 1, gameType = 13, roomId = room }).GetProperty("status").GetInt32());
                 c.Expect("\"game_start_notify\"").Expect("[show] _btnBocBai", 5);
                 c.Do("click XiDachManager.btnBocBai").Expect("\"game_boc_bai\",{\"status\":0");

@@ -121,6 +121,7 @@ function signIn(socket, a, event) {
   sessions.set(socket.id, a);
   a.socket = socket;
   socket.join('lobby');
+  if (ctx.onSignIn) ctx.onSignIn(socket, a);
   socket.emit(event, { status: 0, message: 'Đăng nhập thành công', userInfo: userInfo(a), appConfig: appConfig() });
 }
 
@@ -190,6 +191,8 @@ on('enter_code_forgot_password', (s, d) => {
 for (const file of ['./tables', './minigames', './profile']) {
   try { require(file)(ctx); } catch (e) { if (e.code !== 'MODULE_NOT_FOUND') throw e; }
 }
+require('./minigames').taiXiu(ctx);
+require('./minigames').minis(ctx);
 
 io.on('connection', (socket) => {
   log(`[connect] ${socket.id}`);
