@@ -31,7 +31,7 @@ namespace ConsoleHost
             foreach (var (field, script) in new[] { ("historyTaiXiuItem", typeof(TaiXiuHistoryElenment)), ("historyMiniPokerItem", typeof(PokerHistoryElement)),
                 ("historyMini3CayItem", typeof(HistoryElement)), ("historyCaoThapItem", typeof(HistoryElement)), ("historyBomTanItem", typeof(HistoryElement)) })
                 Prefabs[field] = new[] { script };
-            foreach (string f in new[] { "topTaiXiuItem", "itemTemplate", "topHuListItem", "moneyChangeLogItem", "itemThongKePanel" })
+            foreach (string f in new[] { "topTaiXiuItem", "itemTemplate", "topHuListItem", "moneyChangeLogItem", "itemThongKePanel", "agencyItem", "moneyHistoryItem" })
                 Prefabs[f] = new System.Type[0];
             foreach (System.Type t in new[] { typeof(GameManager), typeof(ProfileUser), typeof(KimCuongManager), typeof(MoneyTopHu), typeof(ThongKeDaiLyManager), typeof(SlotMachine3x5Manager) })
                 ClosedPanels.Add(t);

@@ -154,6 +154,11 @@ public class GameManager : MonoBehaviour
     public GameObject panelAddAgency;
     public InputField inputAddAgency;
     public GameObject panelResultMessAgency;
+    public Text txtResultMessAgency;
+    public GameObject agencyItem;
+    public Transform agencyContent;
+    public GameObject moneyHistoryItem;
+    public Transform moneyHistoryContent;
     public GameObject panelConvertMoney;
     public InputField txtGoldToConvert;
     public GameObject panelGiftCode;
@@ -186,6 +191,11 @@ public class GameManager : MonoBehaviour
         Managers.Instance.ClientListenEventFromServer("mini_bom_tan_join_room", OnMiniBomTanJoinRoom);
         Managers.Instance.ClientListenEventFromServer("mini_bom_tan_start", OnMiniBomTanStart);
         Managers.Instance.ClientListenEventFromServer("mini_bom_tan_play_history", OnMiniBomTanPlayHistory);
+        Managers.Instance.ClientListenEventFromServer("change_user_type", OnChangeUserType);
+        Managers.Instance.ClientListenEventFromServer("get_list_agency", OnGetListAgency);
+        Managers.Instance.ClientListenEventFromServer("convert_money", OnConvertMoney);
+        Managers.Instance.ClientListenEventFromServer("enter_gift_code", OnEnterGiftCode);
+        Managers.Instance.ClientListenEventFromServer("get_money_history", OnGetMoneyHistory);
     }
 
     /// <summary>The cao thấp countdown: when it runs out the turn's money is taken.</summary>
@@ -572,6 +582,66 @@ public class GameManager : MonoBehaviour
     void OnMiniBomTanPlayHistory(Socket socket, Packet packet, params object[] args)
     {
         FillHistory(historyBomTanContent, historyBomTanItem, Reply(packet)["histories"]);
+    }
+    #endregion
+
+    #region Profile and agency
+    void OnChangeUserType(Socket socket, Packet packet, params object[] args)
+    {
+        var reply = Reply(packet);
+        panelResultMessAgency.SetActive(true);
+        txtResultMessAgency.text = reply["message"];
+    }
+
+    void OnGetListAgency(Socket socket, Packet packet, params object[] args)
+    {
+        FillRows(agencyContent, agencyItem, Reply(packet)["agencyInfos"], (row, r) =>
+        {
+            row.transform.Find("nickname").GetComponent<Text>().text = r["nickname"];
+            row.transform.Find("userType").GetComponent<Text>().text = r["userType"].AsInt == 1 ? "DL Cấp 1" : "DL Cấp 2";
+            row.transform.Find("phone").GetComponent<Text>().text = r["phone"];
+        });
+    }
+
+    /// <summary>Keeps the stored balance that the profile reads in step with the server's.</summary>
+    void StoreDiamond(JSONNode reply)
+    {
+        PlayerPrefs.SetString("diamond", reply["diamond"]);
+        currentDiamond.text = _toPrettyString(reply["diamond"].AsLong);
+    }
+
+    void OnConvertMoney(Socket socket, Packet packet, params object[] args)
+    {
+        var reply = Reply(packet);
+        ShowMessage(reply);
+        if (reply["status"].AsInt == 0)
+        {
+            StoreDiamond(reply);
+            PlayerPrefs.SetString("gold", reply["gold"]);
+            txtGoldToConvert.text = string.Empty;
+            panelConvertMoney.SetActive(false);
+        }
+    }
+
+    void OnEnterGiftCode(Socket socket, Packet packet, params object[] args)
+    {
+        var reply = Reply(packet);
+        ShowMessage(reply);
+        if (reply["status"].AsInt == 0)
+        {
+            StoreDiamond(reply);
+        }
+    }
+
+    void OnGetMoneyHistory(Socket socket, Packet packet, params object[] args)
+    {
+        FillRows(moneyHistoryContent, moneyHistoryItem, Reply(packet)["moneyHistories"], (row, r) =>
+        {
+            row.transform.Find("time").GetComponent<Text>().text = r["time"];
+            row.transform.Find("service").GetComponent<Text>().text = r["service"];
+            row.transform.Find("money").GetComponent<Text>().text = _toPrettyString(r["money"].AsLong);
+            row.transform.Find("balance").GetComponent<Text>().text = _toPrettyString(r["balance"].AsLong);
+        });
     }
     #endregion
 

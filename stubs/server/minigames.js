@@ -58,6 +58,7 @@ module.exports = function minigames(ctx) {
     });
     if (jackpot) { moneyWin += pools.get(jp); pools.set(jp, bet * 500); }
     a[key] += moneyWin;
+    ctx.moneyLog(a, 10, key === 'diamond' ? 0 : 1, moneyWin - bet, 'tam_quoc');
     const result = jackpot ? 1 : moneyWin > 0 ? 2 : 0;
     remember('tam_quoc', a, { bet, result, receiveMoney: moneyWin, surplusMoney: a[key] });
     s.emit('mini_tam_quoc_start', { status: 0, slotMachines: cells, winLines, result, moneyWin, money: a[key], jackpot: pools.get(jp) });
@@ -106,6 +107,7 @@ module.exports.taiXiu = function taiXiu(ctx) {
       const refund = mySum > other ? Math.floor(put * (mySum - other) / mySum) : 0;
       const won = (side === 'tai' ? 1 : 2) === result ? 2 * (put - refund) : 0;
       a[key] += refund + won;
+      ctx.moneyLog(a, 10, r.roomType, refund + won - put, 'tai_xiu');
       r.paid.set(a, won);
       if (won) wins.set(a.nickname, (wins.get(a.nickname) || 0) + won - (put - refund));
       ctx.remember('tai_xiu:' + r.roomType, a, { session: String(r.session), dat: side === 'tai' ? 1 : 2, ve: result, cuoc: put, hoantra: refund, nhan: refund + won });
@@ -185,6 +187,7 @@ module.exports.minis = function minis(ctx) {
       ctx.pools.set(pool, bet * 500);
     }
     a[key] += out.moneyWin;
+    ctx.moneyLog(a, 10, key === 'diamond' ? 0 : 1, out.moneyWin - bet, game);
     ctx.remember(game, a, { bet, result: out.result, receiveMoney: out.moneyWin, surplusMoney: a[key] });
     delete out.jackpot;
     s.emit(event, Object.assign({ status: 0, money: a[key] }, out, { jackpot: ctx.pools.get(pool) }));
@@ -299,6 +302,7 @@ module.exports.minis = function minis(ctx) {
   function endTurn(a, t, won) {
     caoThap.delete(a.userId);
     a[t.key] += won;
+    ctx.moneyLog(a, 10, t.key === 'diamond' ? 0 : 1, won - t.bet, 'mini_cao_thap');
     ctx.remember('mini_cao_thap', a, { bet: t.bet, result: t.aces >= 3 ? 1 : won > 0 ? 2 : 0, receiveMoney: won, surplusMoney: a[t.key] });
   }
   on('mini_cao_thap_choice', (s, d, a) => {

@@ -2,7 +2,7 @@
 // /api-gateway/. It keeps accounts in memory, answers each event the client sends from the request
 // and its state, and prints each event it receives and each OTP code it sends (its log stands in
 // for the SMS). A line "maintenance MESSAGE" on its stdin broadcasts system_maintenance_notify;
-// a line "drop" closes every connection (the clients reconnect).
+// a line "drop" closes every connection (the clients reconnect); profile.js reads "agent" and "giftcode".
 // Usage: node server.js PORT
 const http = require('http');
 const zlib = require('zlib');
@@ -216,6 +216,7 @@ io.on('connection', (socket) => {
 readline.createInterface({ input: process.stdin }).on('line', (line) => {
   const m = /^maintenance\s+(.*)$/.exec(line.trim());
   if (m) { io.emit('system_maintenance_notify', { message: m[1] }); log(`[broadcast] system_maintenance_notify ${m[1]}`); }
+  if (ctx.operator) ctx.operator(line.trim());
   if (line.trim() === 'drop') { for (const s of io.sockets.sockets.values()) s.conn.close(); log('[broadcast] dropped every connection'); }
 });
 

@@ -220,7 +220,7 @@ module.exports = function tables(ctx) {
 
   function settle(r, results) {
     const key = moneyKey(r.roomType);
-    for (const [p, x] of results) p[key] += x.moneyWin;
+    for (const [p, x] of results) { p[key] += x.moneyWin; ctx.moneyLog(p, 10, r.roomType, x.moneyWin, r.gameType === 13 ? 'xi_dach' : 'ba_cay'); }
     const infos = [...results].map(([p, x]) => ({
       nickname: p.nickname, isBanker: p === r.banker ? 1 : 0, cardInfos: r.hands.get(p).map((value) => ({ value })), overturn: 1,
       result: x.text, money: p[key], moneyWin: x.moneyWin, resultType: x.moneyWin > 0 ? 0 : x.moneyWin < 0 ? 1 : 2,
