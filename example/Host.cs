@@ -111,7 +111,7 @@ namespace ConsoleHost
                 {
                     case "click": Click(rest); break;
                     case "type": Type(rest); break;
-                    case "press": Input.Press(); break;
+                    case "press": Press(rest); break;
                     case "release": Input.Release(); break;
                     case "wait": Wait(float.Parse(rest, CultureInfo.InvariantCulture)); return;
                     case "show": Show(rest); break;
@@ -121,6 +121,14 @@ namespace ConsoleHost
             }
             catch (HostException e) { Print("[host] " + e.Message); return; }
             Frame();
+        }
+
+        /// <summary>Mouse button 0 down, at "x y" on the screen when given.</summary>
+        static void Press(string at)
+        {
+            string[] xy = at.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (xy.Length == 2) Input.mousePosition = new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), 0);
+            Input.Press();
         }
 
         class HostException : Exception { public HostException(string m) : base(m) { } }

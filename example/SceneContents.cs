@@ -88,6 +88,12 @@ namespace ConsoleHost
             Named("KimCuongManager", canvas, typeof(KimCuongManager));
             Named("MoneyTopHu", canvas, typeof(MoneyTopHu));
             Named("ThongKeDaiLyManager", canvas, typeof(ThongKeDaiLyManager));
+            // small parts on the lobby's buttons and pop-ups
+            Named("btnDuongKimCuong", canvas, typeof(ButtonLineObj));
+            GameObject hover = Named("btnGameHover", canvas, typeof(PointerUI));
+            Node("btnGameHover/0", hover);
+            Node("btnGameHover/1", hover).SetActive(false);
+            Named("popupNhap", canvas, typeof(Nhap));
         }
 
         /// <summary>"XiDach" holds XiDachManager, "ThreeTrees" ThreeTreesManager: both listen to the same game_* events.</summary>
@@ -97,6 +103,7 @@ namespace ConsoleHost
             GameObject canvas = Root(roots, "Canvas");
             Named("UIManager", canvas, typeof(UIManager));
             if (xiDach) Named("XiDachManager", canvas, typeof(XiDachManager));
+            if (xiDach) Named("CardDrag", canvas, typeof(XDCardObj));
             else Named("ThreeTreesManager", canvas, typeof(ThreeTreesManager));
             Named("SlotMachine3x5Manager", canvas, typeof(SlotMachine3x5Manager));
         }

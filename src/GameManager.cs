@@ -351,7 +351,7 @@ public class GameManager : MonoBehaviour
         FillRows(topTaiXiuContent, topTaiXiuItem, reply["tops"], (row, r) =>
         {
             row.transform.Find("nickname").GetComponent<Text>().text = r["nickname"];
-            row.transform.Find("money").GetComponent<Text>().text = _toPrettyString(r["money"].AsLong);
+            row.transform.Find("money").GetComponent<Text>().text = DoProgress.AbbrevationUtility.AbbreviateNumber(r["money"].AsLong);
         });
     }
 
@@ -416,7 +416,7 @@ public class GameManager : MonoBehaviour
     #region Mini games
     void OnMiniPokerJoinRoom(Socket socket, Packet packet, params object[] args)
     {
-        txtHuMiniPoker.text = _toPrettyString(Reply(packet)["jackpot"].AsLong);
+        txtHuMiniPoker.text = DoProgress.AbbrevationUtility.AbbreviateNumber(Reply(packet)["jackpot"].AsLong);
     }
 
     /// <summary>Shows the hand and the money; while auto spin is on the next spin follows the reveal.</summary>
@@ -435,7 +435,7 @@ public class GameManager : MonoBehaviour
         ShowCards(cardMiniPoker, reply["cards"]);
         txtMoneyWinMiniPoker.text = _toPrettyString(reply["moneyWin"].AsLong);
         txtMoneyMiniPoker.text = _toPrettyString(reply["money"].AsLong);
-        txtHuMiniPoker.text = _toPrettyString(reply["jackpot"].AsLong);
+        txtHuMiniPoker.text = DoProgress.AbbrevationUtility.AbbreviateNumber(reply["jackpot"].AsLong);
         StartCoroutine(After(checkTangtocPoker ? 0.3f : 1f, () =>
         {
             checkCardAnimMiniPoker = false;
@@ -453,7 +453,7 @@ public class GameManager : MonoBehaviour
 
     void OnMini3CayJoinRoom(Socket socket, Packet packet, params object[] args)
     {
-        txtHuMini3Cay.text = _toPrettyString(Reply(packet)["jackpot"].AsLong);
+        txtHuMini3Cay.text = DoProgress.AbbrevationUtility.AbbreviateNumber(Reply(packet)["jackpot"].AsLong);
     }
 
     void OnMini3CayStart(Socket socket, Packet packet, params object[] args)
@@ -471,7 +471,7 @@ public class GameManager : MonoBehaviour
         ShowCards(cardMini3Cay, reply["cards"]);
         txtMoneyWinMini3Cay.text = _toPrettyString(reply["moneyWin"].AsLong);
         txtMoneyMini3Cay.text = _toPrettyString(reply["money"].AsLong);
-        txtHuMini3Cay.text = _toPrettyString(reply["jackpot"].AsLong);
+        txtHuMini3Cay.text = DoProgress.AbbrevationUtility.AbbreviateNumber(reply["jackpot"].AsLong);
         StartCoroutine(After(checkTangToc3Cay ? 0.3f : 1f, () =>
         {
             checkCardAnimMini3Cay = false;
@@ -489,7 +489,7 @@ public class GameManager : MonoBehaviour
 
     void OnMiniCaoThapJoinRoom(Socket socket, Packet packet, params object[] args)
     {
-        txtHuCaoThap.text = _toPrettyString(Reply(packet)["jackpot"].AsLong);
+        txtHuCaoThap.text = DoProgress.AbbrevationUtility.AbbreviateNumber(Reply(packet)["jackpot"].AsLong);
     }
 
     /// <summary>Start and choice replies: the card, the pot and what high or low would pay; a loss ends the turn.</summary>
@@ -506,7 +506,7 @@ public class GameManager : MonoBehaviour
         txtMoneyCaoThap.text = _toPrettyString(reply["pot"].AsLong);
         txtMoneyHighCaoThap.text = _toPrettyString(reply["moneyHigh"].AsLong);
         txtMoneyLowCaoThap.text = _toPrettyString(reply["moneyLow"].AsLong);
-        txtHuCaoThap.text = _toPrettyString(reply["jackpot"].AsLong);
+        txtHuCaoThap.text = DoProgress.AbbrevationUtility.AbbreviateNumber(reply["jackpot"].AsLong);
         bool playing = reply["isPlaying"].AsBool;
         checkTimeCountDownCaoThap = playing;
         txtTimeCountDownCaoThap.gameObject.SetActive(playing);
@@ -540,7 +540,7 @@ public class GameManager : MonoBehaviour
 
     void OnMiniBomTanJoinRoom(Socket socket, Packet packet, params object[] args)
     {
-        txtHuBomTan.text = _toPrettyString(Reply(packet)["jackpot"].AsLong);
+        txtHuBomTan.text = DoProgress.AbbrevationUtility.AbbreviateNumber(Reply(packet)["jackpot"].AsLong);
     }
 
     /// <summary>txtMoneyWinBomTan: 0 the money won, 1 the jackpot mark, 2 the result panel holding them.</summary>
@@ -566,7 +566,7 @@ public class GameManager : MonoBehaviour
         txtMoneyWinBomTan[0].GetComponent<Text>().text = _toPrettyString(reply["moneyWin"].AsLong);
         txtMoneyWinBomTan[1].SetActive(reply["result"].AsInt == 1);
         txtMoneyBomTan.text = _toPrettyString(reply["money"].AsLong);
-        txtHuBomTan.text = _toPrettyString(reply["jackpot"].AsLong);
+        txtHuBomTan.text = DoProgress.AbbrevationUtility.AbbreviateNumber(reply["jackpot"].AsLong);
         if (checkAutoRotateBomTan)
         {
             StartCoroutine(After(checkTangTocBomTan ? 0.3f : 1f, () =>

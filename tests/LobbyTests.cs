@@ -151,5 +151,22 @@ namespace Tests
                 c.Do("click MoneyTopHu._showTopHuList").Expect("[show] topHuListPanel").Expect("\"get_no_hu_list\"");
             }
         }
+
+        [Fact]
+        public void SmallParts_LineButtonHoverPopupCardDragAbbreviatedJackpot()
+        {
+            using (Client c = Lobby())
+            {
+                c.Do("click ButtonLineObj.btnClick").Expect("[hide] imgActive").Expect("[show] imgDeActive");
+                c.Do("click PointerUI.PointerEnter").Expect("[show] btnGameHover/1");
+                c.Do("click PointerUI.PointerExit").Expect("[hide] btnGameHover/1");
+                c.Do("click Nhap.An").Expect("[hide] popupNhap");
+                c.Do("click DoProgress.displayGamePlayMiniPoker").Expect("[text] txtHuMiniPoker = ");
+                Assert.Matches(@"txtHuMiniPoker = \d+[KMB]$", c.Host.Lines.FindLast(l => l.Contains("txtHuMiniPoker = ")));
+                c.Do("click DoProgress.loadGamePlayXiZach").Expect("[scene] XiDach");
+                c.Do("press 5 0", "click XDCardObj.DragCrad").Expect("[log] keo");
+                c.Do("release", "click XDCardObj.DropCard").Expect("[log] tha");
+            }
+        }
     }
 }
