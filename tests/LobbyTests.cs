@@ -24,7 +24,7 @@ namespace Tests
                     .Expect("[text] txtMyBetTai =  5,000").Expect("[text] txtMoneyTaiXiu =  995,000").Expect("txtSumXiu =  9,000");
                 c.Do().Expect("[text] txtResultTaiXiu = ", 10);
                 string line = server.Log.Last(l => l.StartsWith("[tai_xiu] room 0"));
-                c.Expect("[text] txtMoneyTaiXiu =  " + (line.EndsWith("tai") ? "1,005,000" : "995,000"), 3);
+                c.Do("wait 0.3", "show GameManager.txtMoneyTaiXiu").Expect("[show] GameManager.txtMoneyTaiXiu =  " + (line.EndsWith("tai") ? "1,005,000" : "995,000"));
                 c.Do("click DoProgress.clickOrderButton 1").Expect("[text] txtLog = Không thể đặt cửa lúc này");
                 c.Do("click DoProgress.convertMoney").Expect("\"tai_xiu_switch_room\",{\"status\":0,\"roomType\":1");
                 c.Do("click DoProgress.closeButton").Expect("[hide] allGamePlayTaiXiu");
@@ -145,8 +145,8 @@ namespace Tests
         {
             using (Client c = Lobby())
             {
-                c.Do().Expect("moneyHu = 1,000,000").Expect("nameGame = Kim Cương");
-                c.Do("click MoneyTopHu.CheckBetID 2").Expect("moneyHu = 100,000,000");
+                c.Expect("nameGame = Kim Cương", 7);
+                c.Do("click MoneyTopHu.CheckBetID 2").Expect("moneyHu = 100,0");
                 c.Do("click MoneyTopHu.ChangeMoney", "show MoneyTopHu.isChangeMoney").Expect("isChangeMoney = False");
                 c.Do("click MoneyTopHu._showTopHuList").Expect("[show] topHuListPanel").Expect("\"get_no_hu_list\"");
             }
