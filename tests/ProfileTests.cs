@@ -80,6 +80,7 @@ namespace Tests
             using (Peer peer = new Peer(server))
             using (Client c = LogInTests.LoggedIn(server, user))
             {
+                c.Do("click DoProgress.displayPanelInfomation").Expect("typeCharacter/1 = Nhân vật loại 1");
                 c.Do("click DoProgress.displayPanelAgency").Expect("[show] panelAgency").Expect("nickname = " + user);
                 c.Do("click DoProgress.addUserAgency", "type GameManager.inputAddAgency " + peer.Nickname, "click DoProgress.change_user_type")
                     .Expect("[show] panelResultMessAgency").Expect("[text] txtResultMessAgency = Đã thêm " + peer.Nickname + " làm đại lý cấp 2");
