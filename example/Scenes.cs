@@ -55,12 +55,7 @@ namespace ConsoleHost
                 case "ThreeTrees": BuildTables(roots, false); break;
                 case "XiDach": BuildTables(roots, true); break;
             }
-            while (unwired.Count > 0)
-            {
-                Component c = unwired[0];
-                unwired.RemoveAt(0);
-                Wire(c);
-            }
+            WireWaiting();
             building = false;
             foreach (GameObject r in roots) r.SetActive(true);
         }
@@ -133,6 +128,17 @@ namespace ConsoleHost
             }
         }
 
+        /// <summary>Wires the scripts waiting, and those their fields bring in.</summary>
+        void WireWaiting()
+        {
+            while (unwired.Count > 0)
+            {
+                Component c = unwired[0];
+                unwired.RemoveAt(0);
+                Wire(c);
+            }
+        }
+
         static int Size(string key, string field, int fallback)
         {
             return Sizes.TryGetValue(key, out int n) || Sizes.TryGetValue(field, out n) ? n : fallback;
@@ -185,7 +191,7 @@ namespace ConsoleHost
             Component made = Engine.AddComponent(g, t, c =>
             {
                 unwired.Add(c);
-                while (unwired.Count > 0) { Component next = unwired[0]; unwired.RemoveAt(0); Wire(next); }
+                WireWaiting();
             });
             building = was;
             return made;

@@ -404,13 +404,18 @@ public class GameManager : MonoBehaviour
         panelSetMoney.SetActive(false);
     }
 
-    void Send(string e, int gameType, int roomId, int roomType)
+    static Dictionary<string, object> Room(int gameType, int roomId, int roomType)
     {
         Dictionary<string, object> data = new Dictionary<string, object>();
         data.Add("gameType", gameType);
         data.Add("roomId", roomId);
         data.Add("roomType", roomType);
-        Managers.Instance.ClientSendEventToServer(e, data);
+        return data;
+    }
+
+    void Send(string e, int gameType, int roomId, int roomType)
+    {
+        Managers.Instance.ClientSendEventToServer(e, Room(gameType, roomId, roomType));
     }
 
     #region Mini games
@@ -662,10 +667,7 @@ public class GameManager : MonoBehaviour
     public void StartMiniCaoThap() { Send("mini_cao_thap_start", 23, roomIDMiniCaoThap, roomTypeMiniCaoThap); }
     public void ChoiceMiniCaoThap(int id)
     {
-        Dictionary<string, object> data = new Dictionary<string, object>();
-        data.Add("gameType", 23);
-        data.Add("roomId", roomIDMiniCaoThap);
-        data.Add("roomType", roomTypeMiniCaoThap);
+        Dictionary<string, object> data = Room(23, roomIDMiniCaoThap, roomTypeMiniCaoThap);
         data.Add("choice", id);
         Managers.Instance.ClientSendEventToServer("mini_cao_thap_choice", data);
     }

@@ -3,11 +3,10 @@
 // 1 with gold; roomId is the bet level.
 const crypto = require('crypto');
 
-const moneyKey = (roomType) => (Number(roomType) === 0 ? 'diamond' : 'gold');
-const now = () => new Date().toISOString().replace('T', ' ').slice(0, 19);
+const { shuffled, rank } = require('./tables');
 
 module.exports = function minigames(ctx) {
-  const { on, log } = ctx;
+  const { on, log, moneyKey, now } = ctx;
   let session = 1;
   const pools = new Map();      // "game:roomType:roomId" -> jackpot
   const histories = new Map();  // "game:userId" -> rows, newest first
@@ -68,7 +67,7 @@ module.exports = function minigames(ctx) {
     s.emit('mini_tam_quoc_play_history', { status: 0, playHistories: historyOf('tam_quoc', userOf(d, a).userId) });
   });
 
-  Object.assign(ctx, { pool, pools, remember, historyOf, userOf, moneyKey, now });
+  Object.assign(ctx, { pool, pools, remember, historyOf, userOf });
 };
 
 // ---- tài xỉu: a session loop per room type (0 diamond, 1 gold): bets, close, three dice, pay out ----
@@ -97,7 +96,7 @@ module.exports.taiXiu = function taiXiu(ctx) {
     }
   }
   function settle(r) {
-    r.dices = [1, 2, 3].map(() => require('crypto').randomInt(1, 7));
+    r.dices = [1, 2, 3].map(() => crypto.randomInt(1, 7));
     const total = r.dices.reduce((s, d) => s + d, 0), result = total >= 11 ? 1 : 2, key = ctx.moneyKey(r.roomType);
     const st = sum(r, 'tai'), sx = sum(r, 'xiu');
     r.paid = new Map();
@@ -164,12 +163,9 @@ module.exports.taiXiu = function taiXiu(ctx) {
 // ---- mini poker (21), mini ba cây (22), cao thấp (23), kim cương (25), bom tấn (26) ----
 module.exports.minis = function minis(ctx) {
   const { on, io, log } = ctx;
-  const crypto = require('crypto');
   const BETS = [100, 1000, 10000];
   const noHu = []; // jackpot winners, newest first
   const level = (d) => Math.min(Math.max(Number(d.roomId) || 0, 0), 2);
-  const deck = () => { const c = [...Array(52).keys()]; for (let i = 51; i > 0; i--) { const j = crypto.randomInt(i + 1); [c[i], c[j]] = [c[j], c[i]]; } return c; };
-  const rank = (v) => v % 13; // 0 = A ... 12 = K
   const suit = (v) => Math.floor(v / 13);
   const jp = (game, d, bet) => ctx.pool(game, Number(d.roomType) === 1 ? 1 : 0, level(d), bet);
 
@@ -220,7 +216,7 @@ module.exports.minis = function minis(ctx) {
   }
   join('mini_poker', 'mini_poker_join_room', (d) => BETS[level(d)]);
   on('mini_poker_start', (s, d, a) => spin('mini_poker', 'mini_poker_start', s, d, a, BETS[level(d)], () => {
-    const cards = deck().slice(0, 5), hand = poker(cards);
+    const cards = shuffled().slice(0, 5), hand = poker(cards);
     return { cards, result: hand.result, moneyWin: Math.floor(BETS[level(d)] * hand.mult), jackpot: !!hand.jackpot };
   }));
   history('mini_poker', 'mini_poker_play_history');
@@ -228,7 +224,7 @@ module.exports.minis = function minis(ctx) {
   // mini ba cây: 3 cards; three aces take the jackpot, three of a kind x30, three faces x10, 9 points x2.5
   join('mini_ba_cay', 'mini_ba_cay_join_room', (d) => BETS[level(d)]);
   on('mini_ba_cay_start', (s, d, a) => spin('mini_ba_cay', 'mini_ba_cay_start', s, d, a, BETS[level(d)], () => {
-    const cards = deck().slice(0, 3), r = cards.map(rank), bet = BETS[level(d)];
+    const cards = shuffled().slice(0, 3), r = cards.map(rank), bet = BETS[level(d)];
     const same = r[0] === r[1] && r[1] === r[2], faces = r.every((x) => x >= 10), points = r.reduce((t, x) => t + (x >= 9 ? 0 : x + 1), 0) % 10;
     const jackpot = same && r[0] === 0, mult = jackpot ? 0 : same ? 30 : faces ? 10 : points === 9 ? 2.5 : 0;
     return { cards, jackpot, result: jackpot ? 1 : mult > 0 ? 2 : 0, moneyWin: Math.floor(bet * mult) };
@@ -293,7 +289,7 @@ module.exports.minis = function minis(ctx) {
     if (a[key] < bet) return s.emit('mini_cao_thap_start', { status: 1, message: 'Bạn không đủ tiền' });
     a[key] -= bet;
     ctx.pools.set(pool, ctx.pools.get(pool) + Math.floor(bet / 100));
-    const t = { d, bet, key, pool, cards: deck(), pot: bet, aces: 0, session: Date.now() % 1000000 };
+    const t = { d, bet, key, pool, cards: shuffled(), pot: bet, aces: 0, session: Date.now() % 1000000 };
     t.card = t.cards.pop();
     caoThap.set(a.userId, t);
     s.emit('mini_cao_thap_start', turnReply(t, { money: a[key], jackpot: ctx.pools.get(pool) }));

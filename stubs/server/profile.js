@@ -3,21 +3,17 @@
 // details and lock/unlock, agency statistics from the transfers kept, agents, gift codes, money
 // conversion and the money history. Codes are printed to the log (the stand-in for the SMS).
 // Operator lines on stdin: "agent NICKNAME" makes a level-1 agent, "giftcode CODE AMOUNT" adds a code.
-const crypto = require('crypto');
-
 module.exports = function profile(ctx) {
-  const { on, log, byNickname } = ctx;
-  const hash = (p) => crypto.createHash('sha256').update(String(p)).digest('hex');
+  const { on, log, byNickname, hash, now } = ctx;
   const transfers = [];
   const gifts = new Map(); // code -> { amount, usedBy }
   const moneyLogs = [];    // { userId, service, moneyType, change, balance, time, note }
-  const now = () => new Date().toISOString().replace('T', ' ').slice(0, 19);
   const fail = (s, e, status, message) => s.emit(e, { status, message });
   const amount = (v) => { const n = Number(v); return Number.isInteger(n) && n > 0 ? n : 0; };
 
   // service 10: game results; service 1: transfers, safe, gift codes, conversion. moneyType 0 diamond, 1 gold.
   ctx.moneyLog = (a, service, moneyType, change, note) => {
-    moneyLogs.push({ userId: a.userId, service, moneyType, change, balance: a[moneyType === 0 ? 'diamond' : 'gold'], time: now(), note });
+    moneyLogs.push({ userId: a.userId, service, moneyType, change, balance: a[ctx.moneyKey(moneyType)], time: now(), note });
   };
 
   ctx.operator = (line) => {

@@ -24,6 +24,9 @@ function log(...args) { console.log(...args); }
 function code6() { return String(crypto.randomInt(100000, 1000000)); }
 function token() { return crypto.randomBytes(16).toString('hex'); }
 function hash(password) { return crypto.createHash('sha256').update(String(password)).digest('hex'); }
+// roomType 0 (VIP) plays with diamond, 1 with gold
+const moneyKey = (roomType) => (Number(roomType) === 0 ? 'diamond' : 'gold');
+const now = () => new Date().toISOString().replace('T', ' ').slice(0, 19);
 
 function newAccount(fields) {
   const a = Object.assign({
@@ -114,7 +117,7 @@ const io = new Server(httpServer, { path: '/api-gateway/', cors: { origin: '*' }
 // ---- event registry: each handler gets (socket, data, account) and returns nothing ----
 const handlers = {};
 function on(event, handler, needsLogin = true) { handlers[event] = { handler, needsLogin }; }
-const ctx = { io, on, log, accounts, sessions, byName, byNickname, userInfo, sendCode, takeCode, newAccount, code6, port };
+const ctx = { io, on, log, accounts, sessions, byName, byNickname, userInfo, sendCode, takeCode, newAccount, code6, port, hash, moneyKey, now };
 
 function signIn(socket, a, event) {
   a.token = a.token || token();

@@ -47,7 +47,7 @@ module.exports = function tables(ctx) {
   const { on, log } = ctx;
   const rooms = [];
   let nextRoomId = 0;
-  const moneyKey = (roomType) => (Number(roomType) === 0 ? 'diamond' : 'gold');
+  const { moneyKey } = ctx;
   const roomOf = (a) => rooms.find((r) => r.seats.includes(a));
   const players = (r) => r.seats.filter(Boolean);
 
@@ -275,3 +275,5 @@ module.exports = function tables(ctx) {
     s.emit('user_report', { status: 0, message: 'Đã nhận phản hồi' });
   });
 };
+module.exports.shuffled = shuffled;
+module.exports.rank = rank;
