@@ -130,12 +130,23 @@ public class LogIn : MonoBehaviour
 		}
 		panelRegister.GetComponent<RectTransform>().localPosition = posDisable;
 		panelLogIn.GetComponent<RectTransform>().localPosition = posDisable;
+		Managers.Instance.LogIn = gameObject;
+		ListenServer();
+	}
+
+	/// <summary>
+	/// Attaches this scene's replies to the current socket: on Start, and again on every connect,
+	/// since a changed server gets a new socket.
+	/// </summary>
+	void ListenServer()
+	{
 		Managers.Instance.ClientListenEventFromServer("login", OnLogIn);
 		Managers.Instance.ClientListenEventFromServer("register", OnRegister);
 		Managers.Instance.ClientListenEventFromServer("register_nickname", OnRegisterNickname);
 		Managers.Instance.ClientListenEventFromServer("system_maintenance_notify", SYSTEM_MAINTENANCE_NOTIFY);
 		Managers.Instance.ClientListenEventFromServer("forgot_password", OnForgotPassword);
 		Managers.Instance.ClientListenEventFromServer("enter_code_forgot_password", OnEnterCodeForgotPassword);
+		Managers.Instance.ClientListenEventFromServer("logout", ProfileUser.OnLogOut);
 	}
 
 	/// <summary>
@@ -175,6 +186,7 @@ public class LogIn : MonoBehaviour
 		}
 		// Token logins reply through the same handler as account logins.
 		Managers.Instance.ClientListenEventFromServer("login_token", OnLogIn);
+		ListenServer();
 
 		LoginStatus = PlayerPrefs.GetInt("LogInStatus");
 		StartCoroutine(CheckLogIn());

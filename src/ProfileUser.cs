@@ -254,7 +254,7 @@ public class ProfileUser : MonoBehaviour
         PlayerPrefs.SetInt("LogInStatus", 0);
     }
 
-    private void OnLogOut(Socket socket, Packet packet, params object[] args)
+    public static void OnLogOut(Socket socket, Packet packet, params object[] args)
     {
         var status = JSON.Parse(packet.ToString());
 

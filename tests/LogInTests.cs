@@ -75,6 +75,7 @@ namespace Tests
         [Fact]
         public void J2_LongPressOnLogo_OpensPanel_ChangeServerReconnects()
         {
+            using (ServerFixture second = new ServerFixture())
             using (Client c = new Client(server))
             {
                 c.Do("click LogoChangeLink.Down", "press", "wait 0.3", "release", "wait 0.1");
@@ -82,10 +83,16 @@ namespace Tests
                 c.Do("press", "wait 1.2", "release", "wait 0.1", "click LogoChangeLink.Up")
                     .Expect("[show] panelChangeLink").Expect("[text] txtPortServer = " + server.Port);
                 c.Do("click LogoChangeLink.btnServerOther", "type LogoChangeLink.txtTenServer  127.0.0.1 ",
-                    "type LogoChangeLink.txtPortServer " + server.Port, "click LogoChangeLink.Http", "click LogoChangeLink.btnChuyenServer")
+                    "type LogoChangeLink.txtPortServer " + second.Port, "click LogoChangeLink.Http", "click LogoChangeLink.btnChuyenServer")
                     .Expect("[hide] panelChangeLink").Expect("Conected !!!");
                 Assert.Equal("127.0.0.1", PlayerPrefs.GetString("server"));
                 Assert.Equal("http", PlayerPrefs.GetString("http"));
+
+                // The login screen's replies come from the new server: the account exists only there.
+                string user = NewName();
+                Register(c, user, "secret1");
+                c.Do("click LogIn.btnLogIn", "type LogIn.txtMatKhau secret1", "click LogIn.btnLogInNormal").Expect("[show] panelNhapTen");
+                Assert.True(second.Logged("[event] login {\"userName\":\"" + user));
             }
         }
 
@@ -168,6 +175,15 @@ namespace Tests
                 Assert.Equal(0, PlayerPrefs.GetInt("LogInStatus"));
                 c.Do("wait 0.3");
                 Assert.False(c.Printed("login_token"));
+            }
+            // From the name panel of the login scene.
+            using (Client c = new Client(server))
+            {
+                Register(c, user + "x", "secret1");
+                c.Do("click LogIn.btnLogIn", "type LogIn.txtMatKhau secret1", "click LogIn.btnLogInNormal").Expect("[show] panelNhapTen");
+                c.Do("click LogIn.btnLogOut").Expect("\"logout\",{\"status\":0").Expect("[scene] LogIn").Expect("[show] panelMain");
+                Assert.Equal(0, PlayerPrefs.GetInt("LogInStatus"));
+                Assert.False(c.Printed("[error]"));
             }
         }
     }
