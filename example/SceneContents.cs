@@ -28,6 +28,9 @@ namespace ConsoleHost
                 ("reelBomTan", 3), ("sprBomTan", 6), ("col", 8), ("topHuElement", 6), ("MoneyTopHu.btnButton", 3), ("imgIconMoney", 2),
             }) Sizes[field] = n;
             Children["col"] = 6;
+            // kim cương line tiles: InfoNumberElement redraws "circle" and "image" tiles
+            Tags["btnDuongElement"] = "circle";
+            Tags["panelButtonDongDatCuocElement"] = "image";
             foreach (var (field, script) in new[] { ("historyTaiXiuItem", typeof(TaiXiuHistoryElenment)), ("historyMiniPokerItem", typeof(PokerHistoryElement)),
                 ("historyMini3CayItem", typeof(HistoryElement)), ("historyCaoThapItem", typeof(HistoryElement)), ("historyBomTanItem", typeof(HistoryElement)) })
                 Prefabs[field] = new[] { script };

@@ -37,6 +37,8 @@ namespace ConsoleHost
         static readonly string[] PanelPrefixes = { "panel", "popup", "scroll", "allGamePlay", "allMiniGame", "objectHelp", "topTaiXiuPanel", "topHuListPanel", "thongKe", "txtTimeCountDown", "chitTiet", "khoaTaiKhoanDialog", "moneyChangeLogPanel" };
         /// <summary>Panels the code shows and hides by moving them: they start off the canvas.</summary>
         static readonly HashSet<string> Offscreen = new HashSet<string>();
+        /// <summary>Tags of the objects made for a field, where the code acts by tag.</summary>
+        static readonly Dictionary<string, string> Tags = new Dictionary<string, string>();
         /// <summary>Fields holding a prefab (kept under an inactive holder), with the scripts it carries.</summary>
         static readonly Dictionary<string, System.Type[]> Prefabs = new Dictionary<string, System.Type[]>();
 
@@ -165,6 +167,7 @@ namespace ConsoleHost
             if (Hidden.Contains(key) || Hidden.Contains(name) || (ClosedPanels.Contains(owner.GetType()) && !name.StartsWith("panelMucCuoc") && PanelPrefixes.Any(name.StartsWith)))
                 g.SetActive(false);
             string field = key.Substring(key.IndexOf('.') + 1);
+            if (Tags.TryGetValue(field, out string tag)) g.tag = tag;
             if (Children.TryGetValue(field, out int children))
                 for (int i = 0; i < children; i++) Node(name + "/" + i, g).SetActive(false);
             if (Offscreen.Contains(key) || Offscreen.Contains(name)) g.transform.localPosition = new Vector3(0, 2000, 0);

@@ -1467,6 +1467,7 @@ public class DoProgress : MonoBehaviour
         GameManager.instance.btnAutoRotateBomTan.GetComponent<Image>().sprite = GameManager.instance.sprBtnAutoRoatateBomTan[0];
         GameManager.instance.btnQuayBomTan.GetComponent<Image>().sprite = GameManager.instance.sprBtnQuayBomTan[0];
         GameManager.instance.indexAutoRatateMiniBomTan = 0;
+        GameManager.instance.checkAutoRotateBomTan = false;
         GameManager.instance.checkTangTocBomTan = false;
         GameManager.instance.checkRotateBomTan = false;
         GameManager.instance.LeaveRoomMiniBomTan();
@@ -1493,6 +1494,8 @@ public class DoProgress : MonoBehaviour
     }
     public void openPanelSoiCau1()
     {
+        GameManager.instance.panelSoiCau.SetActive(true);
+        GameManager.instance.panelSoiCau.transform.localScale = new Vector3(1, 1, 1);
         // Both trend views stay active, and only their scale picks which one is visible.
         // openPanelSoiCau2 does the reverse.
         GameManager.instance.panelSoiCau1.SetActive(true);
@@ -1502,6 +1505,8 @@ public class DoProgress : MonoBehaviour
     }
     public void openPanelSoiCau2()
     {
+        GameManager.instance.panelSoiCau.SetActive(true);
+        GameManager.instance.panelSoiCau.transform.localScale = new Vector3(1, 1, 1);
         GameManager.instance.panelSoiCau1.SetActive(true);
         GameManager.instance.panelSoiCau2.SetActive(true);
         GameManager.instance.panelSoiCau1.transform.localScale = new Vector3(0, 0, 0);

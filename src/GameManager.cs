@@ -198,6 +198,13 @@ public class GameManager : MonoBehaviour
         Managers.Instance.ClientListenEventFromServer("get_money_history", OnGetMoneyHistory);
     }
 
+    /// <summary>What the server pushes unasked must not reach the lobby once its scene is gone.</summary>
+    void OnDestroy()
+    {
+        Managers.Instance.ClientListenEventFromServer_Off("tai_xiu_update_section");
+        Managers.Instance.ClientListenEventFromServer_Off("tai_xiu_chat");
+    }
+
     /// <summary>The cao thấp countdown: when it runs out the turn's money is taken.</summary>
     void Update()
     {
@@ -503,7 +510,6 @@ public class GameManager : MonoBehaviour
         var reply = Reply(packet);
         if (reply["status"].AsInt != 0)
         {
-            checkTimeCountDownCaoThap = false;
             ShowMessage(reply);
             return;
         }
@@ -672,7 +678,11 @@ public class GameManager : MonoBehaviour
         Managers.Instance.ClientSendEventToServer("mini_cao_thap_choice", data);
     }
     public void NewTurnMiniCaoThap() { Send("mini_cao_thap_new_turn", 23, roomIDMiniCaoThap, roomTypeMiniCaoThap); }
-    public void LeaveRoomMiniCaoThap() { Send("mini_cao_thap_leave_room", 23, roomIDMiniCaoThap, roomTypeMiniCaoThap); }
+    public void LeaveRoomMiniCaoThap()
+    {
+        checkTimeCountDownCaoThap = false;
+        Send("mini_cao_thap_leave_room", 23, roomIDMiniCaoThap, roomTypeMiniCaoThap);
+    }
 
     public void JoinRoomMiniBomTan(int id, int type) { Send("mini_bom_tan_join_room", 26, id, type); }
     public void StartMiniBomTan(int id, int type) { Send("mini_bom_tan_start", 26, id, type); }

@@ -792,6 +792,7 @@ public class KimCuongManager : MonoBehaviour
             Dictionary<string, object> doc = new Dictionary<string, object>();
             Managers.instance.ClientSendEventToServer("mini_kim_cuong_leave_room", doc);
             StopCoroutine(Quay());
+            isTuQuay = false;
         }
     }
     public void ClearHistory()

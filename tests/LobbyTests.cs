@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -43,6 +44,9 @@ namespace Tests
                 other.Call("tai_xiu_put", new { roomType = 0, taiXiuPutted = new { tai = 2000, xiu = 0 } });
                 c.Do().Expect("[text] txtResultTaiXiu = ", 10);
                 Assert.Contains(c.Host.Lines, l => l.StartsWith("[show] col0/0"));
+                c.Do("click DoProgress.closePanelSoiCau", "click DoProgress.openPanelSoiCau2").Expect("[show] panelSoiCau2");
+                Assert.True(GameManager.instance.panelSoiCau.activeSelf);
+                Assert.Equal(1f, GameManager.instance.panelSoiCau.transform.localScale.x);
                 c.Do("click DoProgress.displayResultHistory").Expect("txtCuoc = 2,000").Expect("txtDat = Xỉu");
                 c.Do("click DoProgress.displayTopTaiXiu").Expect("\"tai_xiu_top\"");
                 c.Do("type GameManager.inputChat xin chào", "click GameManager.btnSendChat").Expect(":</color> xin chào");
@@ -58,6 +62,7 @@ namespace Tests
             using (Client c = Lobby())
             {
                 c.Do("click DoProgress.displayGamePlayMiniPoker").Expect("\"mini_poker_join_room\"");
+                c.Do("click DoProgress.JoinRoomMiniPoker 2", "click DoProgress.startMiniPoker").Expect("\"mini_poker_start\",{\"status\":0").Do("wait 1.2");
                 c.Do("click DoProgress.JoinRoomMiniPoker 1", "click DoProgress.convertMoneyMiniPoker").Expect("\"roomType\":1,\"bet\":1000");
                 c.Do("click DoProgress.startMiniPoker").Expect("[text] txtMoneyMiniPoker = ");
                 c.Do("click DoProgress.TangtocPoker", "click DoProgress.autoRotate", "wait 2");
@@ -68,7 +73,9 @@ namespace Tests
                 c.Do("wait 1");
                 Assert.Equal(after, c.Host.Lines.Count(l => l.Contains("[\"mini_poker_start\"")));
                 c.Do("click DoProgress.displayPanelGuideMiniPoker", "click DoProgress.displayPanelRewardTable").Expect("[show] panelRewardTable");
+                // the history of the room type shown: the spin in Bon (roomType 0, 10,000) is not among the bạc rows
                 c.Do("click DoProgress.displayResultHistoryMinipoker").Expect("txtCuoc = 1,000");
+                Assert.False(c.Printed("txtCuoc = 10,000"));
                 c.Do("click DoProgress.closeGamePlayMiniPoker").Expect("[hide] PanelMiniPoker");
             }
         }
@@ -98,11 +105,18 @@ namespace Tests
                 c.Do("click DoProgress.dislayGamePlayMiniCaoThap").Expect("\"mini_cao_thap_join_room\",{\"status\":0,\"roomId\":1");
                 c.Do("click DoProgress.StartMiniCaoThap").Expect("[text] txtMoneyCaoThap =  10,000").Expect("[show] txtTimeCountDownCaoThap");
                 c.Do("wait 1.2").Expect("[text] txtTimeCountDownCaoThap = 59");
+                // a refused start leaves the running countdown running
+                c.Do("click DoProgress.StartMiniCaoThap").Expect("[text] txtLog = Lượt chơi chưa kết thúc");
+                c.Do("wait 1.2").Expect("[text] txtTimeCountDownCaoThap = 59");
                 for (int i = 0; i < 6 && !c.Printed("\"isPlaying\":false"); i++)
                     c.Do("click DoProgress.choiceMiniCaoThap " + (i % 2), "wait 0.4");
                 if (!c.Printed("\"isPlaying\":false")) c.Do("click DoProgress.newTurnMiniCaoThap").Expect("[text] txtLog = Nhận ");
                 c.Do("click DoProgress.displayHistoryMiniCaoThap").Expect("txtSoTienDat = 10,000");
+                // leaving with a turn running stops its countdown
+                c.Do("click DoProgress.StartMiniCaoThap").Expect("[show] txtTimeCountDownCaoThap").Do("wait 0.3");
                 c.Do("click DoProgress.displayPanelGuideMiniCaoThap", "click DoProgress.leaveRoomMiniCaoThap").Expect("[hide] PanelCaoThap");
+                c.Do("wait 1.2");
+                Assert.False(c.Printed("txtTimeCountDownCaoThap"));
             }
         }
 
@@ -118,7 +132,10 @@ namespace Tests
                 Assert.True(c.Host.Lines.Count(l => l.Contains("[\"mini_bom_tan_start\"")) >= 3);
                 c.Do("click DoProgress.displayPanelHelpBomTan").Expect("[show] panelHelpBomTan");
                 c.Do("click DoProgress.displayHistoryBomTan").Expect("txtSoTienDat = 1,000");
-                c.Do("click DoProgress.leaveRoomBomTan").Expect("[hide] PanelBomTan");
+                c.Do("click DoProgress.StopAutoRotateBomTan", "click DoProgress.leaveRoomBomTan").Expect("[hide] PanelBomTan").Do("wait 0.5");
+                int spins = c.Host.Lines.Count(l => l.Contains("[\"mini_bom_tan_start\""));
+                c.Do("wait 1.5");
+                Assert.Equal(spins, c.Host.Lines.Count(l => l.Contains("[\"mini_bom_tan_start\"")));
             }
         }
 
@@ -131,12 +148,21 @@ namespace Tests
                 c.Do("click KimCuongManager.RemoveAll", "click KimCuongManager.btnQuay").Expect("[text] txtLog = Bạn chưa chọn Line");
                 c.Do("click KimCuongManager.ChoseLe").Expect("= 10 DÒNG");
                 c.Do("click KimCuongManager.Click 1").Expect("_btnDongDatCuoc/0 = 11");
+                // the tiles redraw: line 1 chosen, line 3 not
+                var tiles = KimCuongManager.instance.panelButtonDongDatCuocElement;
+                Assert.False(tiles[1].transform.GetChild(0).gameObject.activeSelf);
+                Assert.True(tiles[3].transform.GetChild(0).gameObject.activeSelf);
+                Assert.Equal(150f / 255f, KimCuongManager.instance.btnDuongElement[1].GetComponent<Image>().color.a, 3);
+                Assert.Equal(0f, KimCuongManager.instance.btnDuongElement[3].GetComponent<Image>().color.a);
                 c.Do("click KimCuongManager.ChangeBet 1", "click KimCuongManager.btnQuay").Expect("\"mini_kim_cuong_start\",{\"status\":0");
                 c.Do("wait 4", "click KimCuongManager.btnHistory").Expect("txtSoTienDat = 11,000");
                 c.Do("click KimCuongManager.btnQuayNhanh", "click KimCuongManager.btnTuQuay", "wait 3", "click KimCuongManager.btnTuQuay");
                 Assert.True(c.Host.Lines.Count(l => l.Contains("[\"mini_kim_cuong_start\"")) >= 2);
                 c.Do("click KimCuongManager.btnHelp").Expect("[show] panelHelp");
-                c.Do("click KimCuongManager.Close PanelKimCuong").Expect("[hide] PanelKimCuong");
+                c.Do("click KimCuongManager.btnTuQuay", "wait 0.5", "click KimCuongManager.Close PanelKimCuong").Expect("[hide] PanelKimCuong").Do("wait 1");
+                int spins = c.Host.Lines.Count(l => l.Contains("[\"mini_kim_cuong_start\""));
+                c.Do("wait 4");
+                Assert.Equal(spins, c.Host.Lines.Count(l => l.Contains("[\"mini_kim_cuong_start\"")));
             }
         }
 
@@ -145,7 +171,9 @@ namespace Tests
         {
             using (Client c = Lobby())
             {
-                c.Expect("nameGame = Kim Cương", 7);
+                c.Expect("nameGame = Kim Cương", 7).Do("wait 2.5");
+                // the lobby's cao thấp counter: rooms 2, 3 and 4, each with its own pool
+                Assert.Equal(3, Enumerable.Range(0, 3).Select(i => c.Host.Lines.FindLast(l => l.StartsWith("[text] btnOtherGame2/" + i + " = ")).Split(" = ")[1]).Distinct().Count());
                 c.Do("click MoneyTopHu.CheckBetID 2").Expect("moneyHu = 100,0");
                 c.Do("click MoneyTopHu.ChangeMoney", "show MoneyTopHu.isChangeMoney").Expect("isChangeMoney = False");
                 c.Do("click MoneyTopHu._showTopHuList").Expect("[show] topHuListPanel").Expect("\"get_no_hu_list\"");

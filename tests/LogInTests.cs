@@ -175,15 +175,14 @@ namespace Tests
                 Assert.Equal(0, PlayerPrefs.GetInt("LogInStatus"));
                 c.Do("wait 0.3");
                 Assert.False(c.Printed("login_token"));
-            }
-            // From the name panel of the login scene.
-            using (Client c = new Client(server))
-            {
+
+                // A new sign-in in the same run, to an account with no nickname: tài xỉu sessions reach it on the
+                // name panel, whose log out button goes back to the main panel.
                 Register(c, user + "x", "secret1");
                 c.Do("click LogIn.btnLogIn", "type LogIn.txtMatKhau secret1", "click LogIn.btnLogInNormal").Expect("[show] panelNhapTen");
-                c.Do("click LogIn.btnLogOut").Expect("\"logout\",{\"status\":0").Expect("[scene] LogIn").Expect("[show] panelMain");
+                c.Do("wait 1.5", "click LogIn.btnLogOut").Expect("\"logout\",{\"status\":0").Expect("[scene] LogIn").Expect("[show] panelMain");
                 Assert.Equal(0, PlayerPrefs.GetInt("LogInStatus"));
-                Assert.False(c.Printed("[error]"));
+                Assert.DoesNotContain(c.Host.Lines, l => l.StartsWith("[error]"));
             }
         }
     }

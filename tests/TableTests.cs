@@ -103,6 +103,7 @@ namespace Tests
                 banker.Call("xi_dach_finish_boc_bai", new { roomType = 1, gameType = 13, roomId = room });
                 c.Expect("\"game_finish\"").Expect("txtmoneyWin = ");
                 Assert.True(server.Logged("[round] room " + room + " gameType 13"));
+                Assert.DoesNotContain(c.Host.Lines, l => l.StartsWith("[error]"));
             }
         }
 
@@ -120,6 +121,7 @@ namespace Tests
                     c.Do("click ThreeTreesManager.btnReady").Expect("[text] txtResult = Chờ chủ phòng bắt đầu...");
                     Assert.Equal(0, banker.Call("game_start", new { roomType = 1, gameType, roomId = room }).GetProperty("status").GetInt32());
                     c.Expect("\"game_finish\"").Expect("txtDiem = ").Expect("txtmoneyWin = ");
+                    Assert.DoesNotContain(c.Host.Lines, l => l.StartsWith("[error]"));
                 }
             }
         }

@@ -1,6 +1,6 @@
 // Game-server stand-in: the slot and mini games. Random reels with paytables, balances checked,
-// histories kept per user, jackpot pools growing with each bet. roomType 0 plays with diamond,
-// 1 with gold; roomId is the bet level.
+// histories kept per user and money (room type), jackpot pools growing with each bet. roomType 0
+// plays with diamond, 1 with gold; roomId is the bet level.
 const crypto = require('crypto');
 
 const { shuffled, rank } = require('./tables');
@@ -9,7 +9,7 @@ module.exports = function minigames(ctx) {
   const { on, log, moneyKey, now } = ctx;
   let session = 1;
   const pools = new Map();      // "game:roomType:roomId" -> jackpot
-  const histories = new Map();  // "game:userId" -> rows, newest first
+  const histories = new Map();  // "game:room:userId" -> rows, newest first (room: the money or room type played)
 
   function pool(game, roomType, roomId, base) {
     const key = `${game}:${roomType}:${roomId}`;
@@ -59,12 +59,12 @@ module.exports = function minigames(ctx) {
     a[key] += moneyWin;
     ctx.moneyLog(a, 10, key === 'diamond' ? 0 : 1, moneyWin - bet, 'tam_quoc');
     const result = jackpot ? 1 : moneyWin > 0 ? 2 : 0;
-    remember('tam_quoc', a, { bet, result, receiveMoney: moneyWin, surplusMoney: a[key] });
+    remember('tam_quoc:' + key, a, { bet, result, receiveMoney: moneyWin, surplusMoney: a[key] });
     s.emit('mini_tam_quoc_start', { status: 0, slotMachines: cells, winLines, result, moneyWin, money: a[key], jackpot: pools.get(jp) });
   });
 
   on('mini_tam_quoc_play_history', (s, d, a) => {
-    s.emit('mini_tam_quoc_play_history', { status: 0, playHistories: historyOf('tam_quoc', userOf(d, a).userId) });
+    s.emit('mini_tam_quoc_play_history', { status: 0, playHistories: historyOf('tam_quoc:' + moneyKey(d.roomType), userOf(d, a).userId) });
   });
 
   Object.assign(ctx, { pool, pools, remember, historyOf, userOf });
@@ -164,10 +164,11 @@ module.exports.taiXiu = function taiXiu(ctx) {
 module.exports.minis = function minis(ctx) {
   const { on, io, log } = ctx;
   const BETS = [100, 1000, 10000];
+  const CAO_THAP_BETS = [1000, 10000, 50000, 100000, 500000]; // cao thấp has five rooms
   const noHu = []; // jackpot winners, newest first
-  const level = (d) => Math.min(Math.max(Number(d.roomId) || 0, 0), 2);
+  const level = (d, game) => Math.min(Math.max(Number(d.roomId) || 0, 0), game === 'mini_cao_thap' ? 4 : 2);
   const suit = (v) => Math.floor(v / 13);
-  const jp = (game, d, bet) => ctx.pool(game, Number(d.roomType) === 1 ? 1 : 0, level(d), bet);
+  const jp = (game, d, bet) => ctx.pool(game, Number(d.roomType) === 1 ? 1 : 0, level(d, game), bet);
 
   // One paid spin: checks the balance, feeds the jackpot 1%, pays what the game computed.
   function spin(game, event, s, d, a, bet, play) {
@@ -184,16 +185,16 @@ module.exports.minis = function minis(ctx) {
     }
     a[key] += out.moneyWin;
     ctx.moneyLog(a, 10, key === 'diamond' ? 0 : 1, out.moneyWin - bet, game);
-    ctx.remember(game, a, { bet, result: out.result, receiveMoney: out.moneyWin, surplusMoney: a[key] });
+    ctx.remember(game + ':' + key, a, { bet, result: out.result, receiveMoney: out.moneyWin, surplusMoney: a[key] });
     delete out.jackpot;
     s.emit(event, Object.assign({ status: 0, money: a[key] }, out, { jackpot: ctx.pools.get(pool) }));
     pushJackpots();
   }
   function join(game, event, baseBet) {
-    on(event, (s, d) => s.emit(event, { status: 0, roomId: level(d), roomType: Number(d.roomType), bet: baseBet(d), jackpot: ctx.pools.get(jp(game, d, baseBet(d))) }));
+    on(event, (s, d) => s.emit(event, { status: 0, roomId: level(d, game), roomType: Number(d.roomType), bet: baseBet(d), jackpot: ctx.pools.get(jp(game, d, baseBet(d))) }));
   }
   function history(game, event) {
-    on(event, (s, d, a) => s.emit(event, { status: 0, histories: ctx.historyOf(game, ctx.userOf(d, a).userId) }));
+    on(event, (s, d, a) => s.emit(event, { status: 0, histories: ctx.historyOf(game + ':' + ctx.moneyKey(d.roomType), ctx.userOf(d, a).userId) }));
   }
 
   // mini poker: 5 cards; result codes as the history rows name them
@@ -267,7 +268,7 @@ module.exports.minis = function minis(ctx) {
   });
   function kimCuongMoney(s, d) { s.emit('mini_kim_cuong_update_section', { status: 0, miniKimCuongMoney: ctx.pools.get(jp('mini_kim_cuong', d, BETS[level(d)] * 20)) }); }
   on('mini_kim_cuong_play_history', (s, d, a) => {
-    const rows = ctx.historyOf('mini_kim_cuong', ctx.userOf(d, a).userId).map((r) => Object.assign({ numberLineChoiced: 1 }, r));
+    const rows = ctx.historyOf('mini_kim_cuong:' + ctx.moneyKey(d.roomType), ctx.userOf(d, a).userId).map((r) => Object.assign({ numberLineChoiced: 1 }, r));
     s.emit('mini_kim_cuong_play_history', { status: 0, miniKimCuongPlayHistories: rows });
   });
 
@@ -282,9 +283,9 @@ module.exports.minis = function minis(ctx) {
     const k = odds(t.card);
     return Object.assign({ status: 0, card: t.card, pot: t.pot, moneyHigh: Math.floor(t.pot * k.high), moneyLow: Math.floor(t.pot * k.low), isPlaying: true, session: String(t.session) }, extra);
   }
-  join('mini_cao_thap', 'mini_cao_thap_join_room', (d) => BETS[level(d)]);
+  join('mini_cao_thap', 'mini_cao_thap_join_room', (d) => CAO_THAP_BETS[level(d, 'mini_cao_thap')]);
   on('mini_cao_thap_start', (s, d, a) => {
-    const bet = BETS[level(d)] * 10, key = ctx.moneyKey(d.roomType), pool = jp('mini_cao_thap', d, bet);
+    const bet = CAO_THAP_BETS[level(d, 'mini_cao_thap')], key = ctx.moneyKey(d.roomType), pool = jp('mini_cao_thap', d, bet);
     if (caoThap.has(a.userId)) return s.emit('mini_cao_thap_start', { status: 2, message: 'Lượt chơi chưa kết thúc' });
     if (a[key] < bet) return s.emit('mini_cao_thap_start', { status: 1, message: 'Bạn không đủ tiền' });
     a[key] -= bet;
@@ -299,7 +300,7 @@ module.exports.minis = function minis(ctx) {
     caoThap.delete(a.userId);
     a[t.key] += won;
     ctx.moneyLog(a, 10, t.key === 'diamond' ? 0 : 1, won - t.bet, 'mini_cao_thap');
-    ctx.remember('mini_cao_thap', a, { bet: t.bet, result: t.aces >= 3 ? 1 : won > 0 ? 2 : 0, receiveMoney: won, surplusMoney: a[t.key] });
+    ctx.remember('mini_cao_thap:' + t.key, a, { bet: t.bet, result: t.aces >= 3 ? 1 : won > 0 ? 2 : 0, receiveMoney: won, surplusMoney: a[t.key] });
   }
   on('mini_cao_thap_choice', (s, d, a) => {
     const t = caoThap.get(a.userId);
@@ -333,12 +334,12 @@ module.exports.minis = function minis(ctx) {
 
   // jackpots of every game, bet level and room type, pushed after each bet and every 5 s
   function rows(game, base, n = 3) {
-    return [0, 1].map((roomType) => [...Array(n)].map((_, i) => ctx.pools.get(ctx.pool(game, roomType, Math.min(i, 2), base(i)))));
+    return [0, 1].map((roomType) => [...Array(n)].map((_, i) => ctx.pools.get(ctx.pool(game, roomType, i, base(i)))));
   }
   function jackpots() {
     return {
       status: 0, miniPokerRoom: rows('mini_poker', (i) => BETS[i]), miniBaCayRoom: rows('mini_ba_cay', (i) => BETS[i]),
-      miniCaoThapRoom: rows('mini_cao_thap', (i) => BETS[Math.min(i, 2)] * 10, 5), miniKimCuongRoom: rows('mini_kim_cuong', (i) => BETS[i] * 20),
+      miniCaoThapRoom: rows('mini_cao_thap', (i) => CAO_THAP_BETS[i], 5), miniKimCuongRoom: rows('mini_kim_cuong', (i) => BETS[i] * 20),
       miniBomTanRoom: rows('mini_bom_tan', (i) => BETS[i]), miniTamQuocRoom: rows('tam_quoc', (i) => [100, 1000, 10000][i] * 20),
     };
   }
