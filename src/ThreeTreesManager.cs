@@ -214,6 +214,8 @@ public class ThreeTreesManager : MonoBehaviour
         if (data[1]["status"].AsInt != 0)
         {
             DeActiveObject(UIManager.Instance.panel_3cay);
+            ActiveObject(UIManager.Instance.panelSelectRoom);
+            GetRoomList(UIManager.Instance.roomType);
             ShowDialog(data[1]["message"]);
             return;
         }

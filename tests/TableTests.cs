@@ -69,13 +69,17 @@ namespace Tests
         {
             using (Peer open = new Peer(server))
             using (Peer locked = new Peer(server))
+            using (Peer vip = new Peer(server))
             using (Client c = AtTables("ThreeTrees", "btnGame_3cay_Chuong"))
             {
                 open.Call("game_create_room", new { roomType = 1, gameType = 24, bet = 1000, password = "" }, "game_join_room");
                 int room = RoomOf(locked.Call("game_create_room", new { roomType = 1, gameType = 24, bet = 1000, password = "pw" }, "game_join_room"));
+                int vipRoom = RoomOf(vip.Call("game_create_room", new { roomType = 0, gameType = 24, bet = 1000, password = "" }, "game_join_room"));
                 ClickRoom(c, room);
                 c.Expect("[text] idPhong_NhapMatKhau = " + room);
-                c.Do("type UIManager.txtMatKhauRoom nope", "click UIManager.btnJoinRoom_Pass").Expect("= Sai mật khẩu phòng");
+                // a room of the other type is not there for the regular list's join
+                c.Do("click ThreeTreesManager.btnJoinRoom_NoPass " + vipRoom).Expect("= Phòng không tồn tại");
+                c.Do("type UIManager.txtMatKhauRoom nope", "click UIManager.btnJoinRoom_Pass").Expect("= Sai mật khẩu phòng").Expect("[show] panelSelectRoom");
                 c.Do("type UIManager.txtMatKhauRoom pw", "click UIManager.btnJoinRoom_Pass").Expect("[text] txtIdTable = " + room).Expect("Ten = " + locked.Nickname);
                 c.Do("click UIManager.btnLeaveRoom").Expect("[show] panelSelectRoom");
                 c.Do("click UIManager.btnJoinRoom_Pass").Expect("\"game_join_room\",{\"status\":0");

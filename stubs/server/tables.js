@@ -130,7 +130,7 @@ module.exports = function tables(ctx) {
   });
 
   on('game_join_room', (s, d, a) => {
-    const r = rooms.find((x) => x.id === Number(d.roomId) && x.gameType === Number(d.gameType));
+    const r = rooms.find((x) => x.id === Number(d.roomId) && x.gameType === Number(d.gameType) && x.roomType === Number(d.roomType));
     if (!r) return s.emit('game_join_room', { status: 1, message: 'Phòng không tồn tại' });
     if (r.password && r.password !== String(d.password || '')) return s.emit('game_join_room', { status: 3, message: 'Sai mật khẩu phòng' });
     if (!r.seats.includes(null)) return s.emit('game_join_room', { status: 4, message: 'Phòng đã đầy' });
