@@ -615,7 +615,7 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>Keeps the stored balance that the profile reads in step with the server's.</summary>
-    void StoreDiamond(JSONNode reply)
+    public void StoreDiamond(JSONNode reply)
     {
         PlayerPrefs.SetString("diamond", reply["diamond"]);
         currentDiamond.text = _toPrettyString(reply["diamond"].AsLong);

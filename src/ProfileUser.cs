@@ -455,6 +455,7 @@ public class ProfileUser : MonoBehaviour
         // failure they are kept so the user can correct them.
         if (s == 0)
         {
+            GameManager.instance.StoreDiamond(status[1]);
             if (tenNguoiNhan != null)
             {
                 tenNguoiNhan.text = string.Empty;
@@ -720,6 +721,7 @@ public class ProfileUser : MonoBehaviour
             // The server's new safe balance is stored as a string under "diamondSafe". Both safe
             // panels read it from there when they open.
             PlayerPrefs.SetString("diamondSafe", status[1]["diamondSafe"]);
+            GameManager.instance.StoreDiamond(status[1]);
 
             GameManager.instance.diamondSafe.text = GameManager.instance._toPrettyString(long.Parse(PlayerPrefs.GetString("diamondSafe")));
         }
@@ -840,6 +842,7 @@ public class ProfileUser : MonoBehaviour
             UIManager.Instance.txtLog.text = "Thành công";
 
             PlayerPrefs.SetString("diamondSafe", status[1]["diamondSafe"]);
+            GameManager.instance.StoreDiamond(status[1]);
 
             GameManager.instance.diamondSafe.text = GameManager.instance._toPrettyString(long.Parse(PlayerPrefs.GetString("diamondSafe")));
 

@@ -91,10 +91,13 @@ namespace BestHTTP.SocketIO
             Task.Run(async () => { try { await client.DisconnectAsync(); client.Dispose(); } catch (Exception) { } });
         }
 
+        /// <summary>Emits are sent one after another, in the order the client made them, as one socket does.</summary>
+        Task sending = Task.CompletedTask;
+
         internal void Emit(string eventName, object[] args)
         {
             if (State != States.Open) return;
-            Task.Run(async () => { try { await client.EmitAsync(eventName, args); } catch (Exception) { } });
+            sending = sending.ContinueWith(async _ => { try { await client.EmitAsync(eventName, args); } catch (Exception) { } }).Unwrap();
         }
     }
 

@@ -40,17 +40,17 @@ namespace Tests
                 c.Do("click ProfileUser.btnXacThucTK").Expect("\"register_phone\",{\"status\":0");
                 c.Do("type ProfileUser.txtNhapCodeXacThuc " + server.Code("register_phone", user), "click ProfileUser.btnNhapCodeXacThucTK").Expect("[text] txtLog = Xác thực thành công !");
 
-                c.Do("click ProfileUser._ShowPanelGuiBonKetSat", "type ProfileUser.guiBonText 100000", "click ProfileUser._OkGuiBon").Expect("[text] diamondSafe =  100,000");
+                c.Do("click ProfileUser._ShowPanelGuiBonKetSat", "type ProfileUser.guiBonText 100000", "click ProfileUser._OkGuiBon").Expect("[text] diamondSafe =  100,000").Expect("[text] currentDiamond =  900,000");
                 c.Do("click ProfileUser._ShowPanelRutBonKetSat", "click ProfileUser._RutBonGetOtpClick", "wait 0.3", "type ProfileUser.rutBonText 40000",
                     "type ProfileUser.rutBonOtpText 1", "click ProfileUser._OkRutBonClick").Expect("[text] txtLog = Mã OTP không đúng");
                 c.Do("click ProfileUser._RutBonGetOtpClick").Expect("\"get_otp_diamond_safe\",{\"status\":0");
                 c.Do("type ProfileUser.rutBonText 40000", "type ProfileUser.rutBonOtpText " + server.Code("diamond_safe", user), "click ProfileUser._OkRutBonClick").Expect("[text] diamondSafe =  60,000");
 
-                c.Do("click ProfileUser.btnShowChuyenTien", "type ProfileUser.tenNguoiNhan " + peer.Nickname, "type ProfileUser.soDiamondChuyen 10000",
-                    "click ProfileUser.btnChuyenTien").Expect("Phí chuyển:  200").Expect("Số Bon nhận được:  9,800");
+                c.Do("click ProfileUser.btnShowChuyenTien", "type ProfileUser.tenNguoiNhan " + peer.Nickname, "type ProfileUser.soDiamondChuyen 12345",
+                    "click ProfileUser.btnChuyenTien").Expect("Phí chuyển:  246").Expect("Số Bon nhận được:  12,098");
                 c.Do("click ProfileUser._GetOTPCodeChuyenTien").Expect("[text] txtLog = Lấy mã OTP thành công");
                 c.Do("type ProfileUser.codeChuyenTienText " + server.Code("transfer_money", user), "type ProfileUser.noiDungChuyenTienText quà",
-                    "click ProfileUser._EnterCodeChuyenTienClick").Expect("[text] txtLog = Chuyển thành công 9800 Bon cho " + peer.Nickname);
+                    "click ProfileUser._EnterCodeChuyenTienClick").Expect("[text] txtLog = Chuyển thành công 12098 Bon cho " + peer.Nickname).Expect("[text] currentDiamond =  927,655");
                 c.Do("click ProfileUser._showMoneyTransferLog").Expect("toNickname = " + peer.Nickname).Expect("content = quà");
                 c.Do("type ProfileUser.tenNguoiNhan nobody", "click ProfileUser._xemLichSuChuyenTienNickName").Expect("\"transferLogInfos\":[]");
 
@@ -58,13 +58,13 @@ namespace Tests
                 c.Do("type ProfileUser.tenNguoiNhan " + peer.Nickname, "click ProfileUser._openChiTietNicknamePanel").Expect("Chỉ đại lý mới xem được");
                 server.Say("agent " + user);
                 Assert.True(server.Logged("[agent] " + user));
-                c.Do("click ProfileUser._openChiTietNicknamePanel").Expect("[text] userStateText = Đang hoạt động").Expect("[text] diamondText =  1,009,800");
+                c.Do("click ProfileUser._openChiTietNicknamePanel").Expect("[text] userStateText = Đang hoạt động").Expect("[text] diamondText =  1,012,098");
                 c.Do("click ProfileUser._khoaTaiKhoanButton").Expect("[text] userStateText = Đã bị khóa");
                 Assert.Equal(4, peer.Call("login", new { userName = peer.Nickname, password = "secret1", type = "ACCOUNT" }).GetProperty("status").GetInt32());
                 c.Do("click ProfileUser._moTaiKhoanButton").Expect("[text] userStateText = Đang hoạt động");
 
                 c.Do("click DoProgress.displayPanelSeeInfo 3").Expect("\"get_money_history\",{\"status\":0,\"service\":10,\"moneyType\":0");
-                c.Do("click DoProgress.displayPanelChangeMoney").Expect("money = - 10,000");
+                c.Do("click DoProgress.displayPanelChangeMoney").Expect("money = - 12,345");
                 c.Do("click DoProgress.changeMoneyType").Expect("\"service\":1,\"moneyType\":1");
                 c.Do("click ProfileUser._historyTaiXiu").Expect("\"tai_xiu_play_history\"");
                 c.Do("click ProfileUser._historyMiniPocker").Expect("\"mini_poker_play_history\"");
@@ -83,7 +83,8 @@ namespace Tests
                 c.Do("click DoProgress.displayPanelInfomation").Expect("typeCharacter/1 = Nhân vật loại 1");
                 c.Do("click DoProgress.displayPanelAgency").Expect("[show] panelAgency").Expect("nickname = " + user);
                 c.Do("click DoProgress.addUserAgency", "type GameManager.inputAddAgency " + peer.Nickname, "click DoProgress.change_user_type")
-                    .Expect("[show] panelResultMessAgency").Expect("[text] txtResultMessAgency = Đã thêm " + peer.Nickname + " làm đại lý cấp 2");
+                    .Expect("[show] panelResultMessAgency").Expect("[text] txtResultMessAgency = Đã thêm " + peer.Nickname + " làm đại lý cấp 2")
+                    .Expect("nickname = " + peer.Nickname);
                 c.Do("click DoProgress.addUserAgency", "type GameManager.inputAddAgency " + peer.Nickname, "click DoProgress.change_user_type")
                     .Expect("[text] txtResultMessAgency = " + peer.Nickname + " đã là đại lý");
                 c.Do("click DoProgress.closePanelResultMessAgency").Expect("[hide] panelResultMessAgency");

@@ -77,14 +77,16 @@ module.exports = function profile(ctx) {
     if (!to || to === a) return fail(s, 'enter_code_transfer_money', 1, 'Người nhận không hợp lệ');
     if (!n || n > a.diamond) return fail(s, 'enter_code_transfer_money', 2, 'Số Bon không hợp lệ hoặc không đủ');
     if (!ctx.takeCode(a, 'transfer_money', d.code)) return fail(s, 'enter_code_transfer_money', 3, 'Mã OTP không đúng');
-    // a level-1 agent pays no fee, nor does a level-2 agent sending to a level-1 agent; others pay 2%
-    const fee = a.userType === 1 || (a.userType === 2 && to.userType === 1) ? 0 : Math.floor(n * 2 / 100);
-    a.diamond -= n; to.diamond += n - fee;
+    // a level-1 agent pays no fee, nor does a level-2 agent sending to a level-1 agent; others pay 2%, and
+    // the fee and the amount received are each rounded down, as the client's preview shows them
+    const free = a.userType === 1 || (a.userType === 2 && to.userType === 1);
+    const fee = free ? 0 : Math.floor(n * 2 / 100), rev = free ? n : Math.floor(n * 98 / 100);
+    a.diamond -= n; to.diamond += rev;
     ctx.moneyLog(a, 1, 0, -n, 'Chuyển cho ' + to.nickname);
-    ctx.moneyLog(to, 1, 0, n - fee, 'Nhận từ ' + a.nickname);
-    transfers.push({ from: a, to, diamondTransfer: n, fee, diamondRev: n - fee, at: Date.now(), time: now(), content: String(d.content || '') });
+    ctx.moneyLog(to, 1, 0, rev, 'Nhận từ ' + a.nickname);
+    transfers.push({ from: a, to, diamondTransfer: n, fee, diamondRev: rev, at: Date.now(), time: now(), content: String(d.content || '') });
     log(`[transfer] ${a.nickname} -> ${to.nickname} ${n} (fee ${fee})`);
-    s.emit('enter_code_transfer_money', { status: 0, message: 'Chuyển thành công ' + (n - fee) + ' Bon cho ' + to.nickname, diamond: a.diamond });
+    s.emit('enter_code_transfer_money', { status: 0, message: 'Chuyển thành công ' + rev + ' Bon cho ' + to.nickname, diamond: a.diamond });
   });
   on('get_money_transfer_log', (s, d, a) => {
     const other = d.nickname ? String(d.nickname).toLowerCase() : null;
