@@ -13,6 +13,17 @@ namespace Tests
 
         Client Lobby() { return LogInTests.LoggedIn(server, LogInTests.NewAccount(server)); }
 
+        /// <summary>How many replies to a spin event the client has logged.</summary>
+        static int Spins(Client c, string e) { return c.Host.Lines.Count(l => l.Contains("[\"" + e + "\"")); }
+
+        /// <summary>No reply to the spin event comes in the next seconds: auto spin has ended.</summary>
+        static void NoMoreSpins(Client c, string e, string seconds)
+        {
+            int spins = Spins(c, e);
+            c.Do("wait " + seconds);
+            Assert.Equal(spins, Spins(c, e));
+        }
+
         [Fact]
         public void J17_TaiXiu_BetWhileOpen_ResultPaysOut_ClosedRefused_SwitchRoom_LeaveReopen()
         {
@@ -66,12 +77,10 @@ namespace Tests
                 c.Do("click DoProgress.JoinRoomMiniPoker 1", "click DoProgress.convertMoneyMiniPoker").Expect("\"roomType\":1,\"bet\":1000");
                 c.Do("click DoProgress.startMiniPoker").Expect("[text] txtMoneyMiniPoker = ");
                 c.Do("click DoProgress.TangtocPoker", "click DoProgress.autoRotate", "wait 2");
-                int spins = c.Host.Lines.Count(l => l.Contains("[\"mini_poker_start\""));
-                c.Do("click DoProgress.autoRotate", "wait 1.5");
-                int after = c.Host.Lines.Count(l => l.Contains("[\"mini_poker_start\""));
+                int spins = Spins(c, "mini_poker_start");
                 Assert.True(spins >= 3, "auto spin kept spinning: " + spins);
-                c.Do("wait 1");
-                Assert.Equal(after, c.Host.Lines.Count(l => l.Contains("[\"mini_poker_start\"")));
+                c.Do("click DoProgress.autoRotate", "wait 1.5");
+                NoMoreSpins(c, "mini_poker_start", "1");
                 c.Do("click DoProgress.displayPanelGuideMiniPoker", "click DoProgress.displayPanelRewardTable").Expect("[show] panelRewardTable");
                 // the history of the room type shown: the spin in Bon (roomType 0, 10,000) is not among the bạc rows
                 c.Do("click DoProgress.displayResultHistoryMinipoker").Expect("txtCuoc = 1,000");
@@ -89,7 +98,7 @@ namespace Tests
                 c.Do("click DoProgress.JoinRoomMini3Cay 2").Expect("\"bet\":10000");
                 c.Do("click DoProgress.startMini3Cay").Expect("[text] txtMoneyMini3Cay = ");
                 c.Do("click DoProgress.Tangtoc3Cay", "click DoProgress.autoRotateMini3Cay", "wait 1.5", "click DoProgress.autoRotateMini3Cay");
-                Assert.True(c.Host.Lines.Count(l => l.Contains("[\"mini_ba_cay_start\"")) >= 3);
+                Assert.True(Spins(c, "mini_ba_cay_start") >= 3);
                 c.Do("click DoProgress.displayPanelGuideMini3Cay").Expect("[show] panelGuideMini3Cay");
                 c.Do("click DoProgress.displayHistoryMini3Cay").Expect("txtSoTienDat = 10,000");
                 c.Do("click DoProgress.LeaveRoomMini3Cay").Expect("[hide] PanelMini3Cay");
@@ -129,13 +138,11 @@ namespace Tests
                 c.Do("click DoProgress.JoinRoomMiniBomTan 1", "click DoProgress.convertMoneyMiniBomTan").Expect("\"roomType\":1,\"bet\":1000");
                 c.Do("click DoProgress.RotateBomTan").Expect("[text] txtMoneyBomTan = ");
                 c.Do("click DoProgress.autoRotateBomTan", "click DoProgress.StopAutoRotateBomTan", "wait 1.5", "click DoProgress.StopAutoRotateBomTan");
-                Assert.True(c.Host.Lines.Count(l => l.Contains("[\"mini_bom_tan_start\"")) >= 3);
+                Assert.True(Spins(c, "mini_bom_tan_start") >= 3);
                 c.Do("click DoProgress.displayPanelHelpBomTan").Expect("[show] panelHelpBomTan");
                 c.Do("click DoProgress.displayHistoryBomTan").Expect("txtSoTienDat = 1,000");
                 c.Do("click DoProgress.StopAutoRotateBomTan", "click DoProgress.leaveRoomBomTan").Expect("[hide] PanelBomTan").Do("wait 0.5");
-                int spins = c.Host.Lines.Count(l => l.Contains("[\"mini_bom_tan_start\""));
-                c.Do("wait 1.5");
-                Assert.Equal(spins, c.Host.Lines.Count(l => l.Contains("[\"mini_bom_tan_start\"")));
+                NoMoreSpins(c, "mini_bom_tan_start", "1.5");
             }
         }
 
@@ -157,12 +164,10 @@ namespace Tests
                 c.Do("click KimCuongManager.ChangeBet 1", "click KimCuongManager.btnQuay").Expect("\"mini_kim_cuong_start\",{\"status\":0");
                 c.Do("wait 4", "click KimCuongManager.btnHistory").Expect("txtSoTienDat = 11,000");
                 c.Do("click KimCuongManager.btnQuayNhanh", "click KimCuongManager.btnTuQuay", "wait 3", "click KimCuongManager.btnTuQuay");
-                Assert.True(c.Host.Lines.Count(l => l.Contains("[\"mini_kim_cuong_start\"")) >= 2);
+                Assert.True(Spins(c, "mini_kim_cuong_start") >= 2);
                 c.Do("click KimCuongManager.btnHelp").Expect("[show] panelHelp");
                 c.Do("click KimCuongManager.btnTuQuay", "wait 0.5", "click KimCuongManager.Close PanelKimCuong").Expect("[hide] PanelKimCuong").Do("wait 1");
-                int spins = c.Host.Lines.Count(l => l.Contains("[\"mini_kim_cuong_start\""));
-                c.Do("wait 4");
-                Assert.Equal(spins, c.Host.Lines.Count(l => l.Contains("[\"mini_kim_cuong_start\"")));
+                NoMoreSpins(c, "mini_kim_cuong_start", "4");
             }
         }
 
