@@ -24,6 +24,9 @@ namespace Tests
             });
             io.OnAny((name, r) => { lock (events) events.Add((name, r.GetValue(0))); });
             io.ConnectAsync().Wait(TimeSpan.FromSeconds(10));
+            // ConnectAsync can end before the Socket.IO handshake; an emit before Connected is dropped.
+            if (!SpinWait.SpinUntil(() => io.Connected, TimeSpan.FromSeconds(10)))
+                throw new Xunit.Sdk.XunitException("peer socket did not connect to port " + server.Port);
             Call("register", new { userName = Nickname, password = "secret1", type = "ACCOUNT" });
             Call("login", new { userName = Nickname, password = "secret1", type = "ACCOUNT" });
             Call("register_nickname", new { nickname = Nickname });
