@@ -40,11 +40,12 @@ public class DoProgress : MonoBehaviour
         // hideGamePlayTaiXiu checks for that value.
         GameManager.instance.allGamePlayTaiXiu.GetComponent<RectTransform>().anchoredPosition = new Vector3(0f, 44f, 0f);
         GameManager.instance.displayBigNumber();
-        // Choosing a side zeroes only the other side's pending amount and shows "Đặt" on the other
-        // button, so one side is edited at a time.
+        // Choosing a side zeroes both pending amounts, shows "0" on its button and "Đặt" on the
+        // other, so one side is edited at a time.
         if (id == 0)
         {
             GameManager.instance.idSet = 0;
+            GameManager.instance.currentDepositsTai = 0;
             GameManager.instance.currentDepositsXiu = 0;
             GameManager.instance.btnButton[0].transform.GetChild(0).GetComponent<Text>().text = "0";
             GameManager.instance.btnButton[1].transform.GetChild(0).GetComponent<Text>().text = "Đặt";
@@ -52,6 +53,7 @@ public class DoProgress : MonoBehaviour
         else
         {
             GameManager.instance.idSet = 1;
+            GameManager.instance.currentDepositsXiu = 0;
             GameManager.instance.currentDepositsTai = 0;
             GameManager.instance.btnButton[1].transform.GetChild(0).GetComponent<Text>().text = "0";
             GameManager.instance.btnButton[0].transform.GetChild(0).GetComponent<Text>().text = "Đặt";
@@ -297,12 +299,11 @@ public class DoProgress : MonoBehaviour
         return GameManager.instance.bowl.activeInHierarchy;
     }
     /// <summary>
-    /// Custom format "0,0" groups thousands with at least two digits, and a literal space comes
-    /// first. Example: 1234567 gives " 1,234,567", with the separator taken from the current
-    /// culture.
+    /// Custom format "#,0" groups thousands, and a literal space comes first. Example: 1234567
+    /// gives " 1,234,567" and 5 gives " 5", with the separator taken from the current culture.
     /// </summary>
     public string _toPrettyString(double number) {
-        string abbrevation = String.Format("{0: 0,0}", number);
+        string abbrevation = String.Format("{0: #,0}", number);
         return abbrevation;
     }
     public void hideGamePlayTaiXiu() {
@@ -1462,9 +1463,10 @@ public class DoProgress : MonoBehaviour
     public void leaveRoomBomTan()
     {
         // The panel is hidden before the leave event, and auto-spin, speed-up and manual-spin
-        // flags go back to off.
+        // flags and buttons go back to off.
         GameManager.instance.allGamePlay[3].SetActive(false);
         GameManager.instance.btnAutoRotateBomTan.GetComponent<Image>().sprite = GameManager.instance.sprBtnAutoRoatateBomTan[0];
+        GameManager.instance.btnStopBomTan.GetComponent<Image>().sprite = GameManager.instance.sprBtnStopBomTan[0];
         GameManager.instance.btnQuayBomTan.GetComponent<Image>().sprite = GameManager.instance.sprBtnQuayBomTan[0];
         GameManager.instance.indexAutoRatateMiniBomTan = 0;
         GameManager.instance.checkAutoRotateBomTan = false;

@@ -388,7 +388,7 @@ public class GameManager : MonoBehaviour
 
     public string _toPrettyString(double number)
     {
-        return String.Format("{0: 0,0}", number);
+        return String.Format("{0: #,0}", number);
     }
 
     /// <summary>Shows the chip pad (big amounts) and hides the digit pad.</summary>

@@ -45,16 +45,15 @@ public class HistoryElement : MonoBehaviour
         txtSoDu.text = string.Empty;
     }
     /// <summary>
-    /// "0,0" pads to at least two digits with group separators: 5→"05", 1234567→"1,234,567"
-    /// (separator follows the current culture). Zero is special-cased because the format would give
-    /// "00".
+    /// "#,0" adds group separators: 5→"5", 1234567→"1,234,567" (separator follows the current
+    /// culture).
     /// </summary>
     public string _toPrettyString(long number)
     {
         string _prettyString = string.Empty;
         if (number != 0)
         {
-            _prettyString = string.Format("{0:0,0}", number);
+            _prettyString = string.Format("{0:#,0}", number);
         }
         else
         {

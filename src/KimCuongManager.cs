@@ -268,7 +268,8 @@ public class KimCuongManager : MonoBehaviour
             if (miniKimCuongHistory.Count > 0)
             {
                 // The row pool only grows. Extra rows are instantiated under content until there
-                // is one row for each returned entry.
+                // is one row for each returned entry, and rows past the entries are hidden.
+                ClearHistory();
                 int tru = miniKimCuongHistory.Count - lstSlotHistoryElement.Count;
                 if (tru > 0)
                 {
@@ -326,15 +327,14 @@ public class KimCuongManager : MonoBehaviour
 
     /// <summary>
     /// Formats with the current culture's group separator, e.g. 1234567 becomes "1,234,567" in an
-    /// English culture. Zero is handled apart because the "0,0" pattern always yields at least two
-    /// digits ("00").
+    /// English culture, and 5 becomes "5".
     /// </summary>
     public string _toPrettyString(long number)
     {
         string valueString = string.Empty;
         if (number != 0)
         {
-            valueString = number.ToString("0,0");
+            valueString = number.ToString("#,0");
         }
         else
         {
@@ -592,7 +592,7 @@ public class KimCuongManager : MonoBehaviour
             for (int i = 0; i < diamondElement.Count; i++)
             {
                 diamondElement[i].transform.localScale = new Vector3(1, 1, 1);
-                diamondElement[i].transform.rotation = new Quaternion(0, 0, 0, 0);
+                diamondElement[i].transform.rotation = Quaternion.identity;
 
             }
 
@@ -791,7 +791,7 @@ public class KimCuongManager : MonoBehaviour
         {
             Dictionary<string, object> doc = new Dictionary<string, object>();
             Managers.instance.ClientSendEventToServer("mini_kim_cuong_leave_room", doc);
-            StopCoroutine(Quay());
+            StopAllCoroutines();
             isTuQuay = false;
         }
     }
@@ -981,7 +981,7 @@ public class KimCuongManager : MonoBehaviour
         for (int i = 0; i < diamondElement.Count; i++)
         {
             diamondElement[i].transform.localScale = new Vector3(1, 1, 1);
-            diamondElement[i].transform.rotation = new Quaternion(0, 0, 0, 0);
+            diamondElement[i].transform.rotation = Quaternion.identity;
         }
     }
 
@@ -1145,7 +1145,7 @@ public class KimCuongManager : MonoBehaviour
         for (int i = 0; i < diamondElement.Count; i++)
         {
             diamondElement[i].transform.localScale = new Vector3(1, 1, 1);
-            diamondElement[i].transform.rotation = new Quaternion(0, 0, 0, 0);
+            diamondElement[i].transform.rotation = Quaternion.identity;
         }
 
     }

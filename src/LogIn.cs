@@ -811,8 +811,10 @@ public class LogIn : MonoBehaviour
 	/// </summary>
 	IEnumerator LoadCapchaImg(string _url, Image image)
 	{
-		WWW www = new WWW(_url);
-		yield return www;
-		image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+		using (WWW www = new WWW(_url))
+		{
+			yield return www;
+			image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+		}
 	}
 }

@@ -89,7 +89,11 @@ public class LogoChangeLink : MonoBehaviour {
     }
 
     public void btnChuyenServer () {
-        // Values are trimmed before saving, and the URL is built from the saved values.
+        // Values are trimmed before saving, and the URL is built from the saved values. An address
+        // that does not parse is not saved, and the current connection stays.
+        if (!System.Uri.TryCreate (httpORhttps + "://" + txtTenServer.text.Trim () + ":" + txtPortServer.text.Trim () + "/api-gateway/", System.UriKind.Absolute, out _)) {
+            return;
+        }
         PlayerPrefs.SetString ("server", txtTenServer.text.Trim ());
         PlayerPrefs.SetString ("port", txtPortServer.text.Trim ());
         PlayerPrefs.SetString ("http", httpORhttps);

@@ -188,13 +188,11 @@ public class MoneyTopHu : MonoBehaviour
     {
         string tempText = string.Empty;
 
-        // Zero gets its own branch because the "0,0" pattern has two digit placeholders and would
-        // print "00".
         if (number != 0)
         {
             // Groups thousands with the current culture's separator. For example, 1234567 becomes
             // "1,234,567" under an English culture.
-            tempText = string.Format("{0:0,0}", number);
+            tempText = string.Format("{0:#,0}", number);
         }
         else
         {
@@ -282,10 +280,7 @@ public class MoneyTopHu : MonoBehaviour
 
         if (dataJson == null) return;
 
-        // The list is emptied before the status check, so a non-zero status leaves it empty until
-        // the next successful update. ChangeMoney and CheckBetID then index into an empty list.
-        lstTopHuInfos.Clear();
-
+        // A non-zero status keeps the last list, which ChangeMoney and CheckBetID go on reading.
         int status = dataJson[1]["status"].AsInt;
 
         if (status == 0)

@@ -65,15 +65,15 @@ public class PokerHistoryElement : MonoBehaviour {
     }
 
     /// <summary>
-    /// Adds group separators for the current culture, e.g. 1234567 gives "1,234,567". Zero is
-    /// handled separately because the "0,0" pattern would print "00".
+    /// Adds group separators for the current culture, e.g. 1234567 gives "1,234,567" and 5 gives
+    /// "5".
     /// </summary>
     public string _toPrettyString(long number)
     {
         string str = string.Empty;
         if (number != 0)
         {
-            str = string.Format("{0:0,0}", number);
+            str = string.Format("{0:#,0}", number);
         }
         else
         {

@@ -476,6 +476,14 @@ public class ProfileUser : MonoBehaviour
             {
                 noiDungChuyenTienText.text = string.Empty;
             }
+            if (vndText != null)
+            {
+                vndText.text = string.Empty;
+            }
+            if (tyLeText != null)
+            {
+                tyLeText.text = string.Empty;
+            }
 
             closePanelDialogTranferMoney();
 
@@ -883,7 +891,7 @@ public class ProfileUser : MonoBehaviour
 
             Managers.Instance.ClientSendEventToServer("get_diamond_safe", data);
 
-            guiBonText.text = string.Empty;
+            rutBonText.text = string.Empty;
 
             _HidePanelRutBonKetSat();
         }

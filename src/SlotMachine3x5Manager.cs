@@ -176,6 +176,6 @@ public class SlotMachine3x5Manager : MonoBehaviour
 
     public string _toPrettyString(long number)
     {
-        return number == 0 ? "0" : number.ToString("0,0");
+        return number == 0 ? "0" : number.ToString("#,0");
     }
 }

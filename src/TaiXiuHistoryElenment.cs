@@ -58,15 +58,14 @@ public class TaiXiuHistoryElenment : MonoBehaviour {
     }
 
     /// <summary>
-    /// Same formatting as the poker row: 1234567 gives "1,234,567", and zero is special-cased so it
-    /// prints "0" rather than "00".
+    /// Same formatting as the poker row: 1234567 gives "1,234,567", and 5 gives "5".
     /// </summary>
     public string _toPrettyString(long number)
     {
         string str = string.Empty;
         if (number != 0)
         {
-            str = string.Format("{0:0,0}", number);
+            str = string.Format("{0:#,0}", number);
         }
         else
         {

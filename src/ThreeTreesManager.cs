@@ -351,7 +351,7 @@ public class ThreeTreesManager : MonoBehaviour
 
     string _toPrettyString(long number)
     {
-        return number == 0 ? "0" : string.Format("{0:0,0}", number);
+        return number == 0 ? "0" : string.Format("{0:#,0}", number);
     }
 
     void ActiveObject(GameObject _g)

@@ -34,7 +34,7 @@ public class TopHuElementInfo : MonoBehaviour
 
         if (number != 0)
         {
-            tempText = string.Format("{0:0,0}", number);
+            tempText = string.Format("{0:#,0}", number);
         }
         else
         {

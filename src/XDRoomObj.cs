@@ -76,9 +76,8 @@ public class XDRoomObj : MonoBehaviour
 
         if (number != 0)
         {
-            // "0,0" groups digits and forces at least two: 1500000 gives "1,500,000", 5 gives
-            // "05". Zero is special-cased since it would give "00".
-            retunrUnit = string.Format("{0:0,0}", number);
+            // "#,0" groups digits: 1500000 gives "1,500,000", 5 gives "5".
+            retunrUnit = string.Format("{0:#,0}", number);
         }
         else
         {

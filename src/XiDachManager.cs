@@ -20,6 +20,8 @@ public class XiDachManager : MonoBehaviour
     private bool checkStart = false;
     private bool checkReady = false;
     private bool checkXong = false;
+    /// <summary>True while the auto-start countdown runs; later section updates start no other.</summary>
+    private bool isCountdownStart = false;
 
     [Header("Table")]
     public Text txtLogBet;
@@ -56,6 +58,8 @@ public class XiDachManager : MonoBehaviour
     /// </summary>
     bool isDangXem;
     int boc;
+    /// <summary>Draw notifies this round, by nickname. Reset when a round starts.</summary>
+    Dictionary<string, int> bocOfPlayer = new Dictionary<string, int>();
     int isFinishBocBai;
     /// <summary>
     /// Round state from the server. 0 is waiting for ready or start, and 1 or 2 is a round in
@@ -501,7 +505,7 @@ public class XiDachManager : MonoBehaviour
                             lstPlayer[i].GetComponent<XDPlayerObj>().isBanker = gamePlayerInfos[i]["isBanker"].AsInt;
                         }
 
-                        if (isBanker == 1)
+                        if (gamePlayerInfos[i]["isBanker"].AsInt == 1)
                         {
                             if (lstPlayer[i] != null)
                             {
@@ -561,6 +565,8 @@ public class XiDachManager : MonoBehaviour
         }
         dem = 0;
         boc = 0;
+        bocOfPlayer.Clear();
+        checkXong = false;
         var data = JSON.Parse(packet.ToString());
         Debug.Log(data);
 
@@ -756,9 +762,8 @@ public class XiDachManager : MonoBehaviour
 
         List<GameObject> lstPlayerCurrent = new List<GameObject>();
         lstPlayerCurrent.Clear();
-        // boc is reset to 0 in OnGameStart, OnGameStartNotify and StartCountdownReady. It is not
-        // tracked per nickname.
-        boc++;
+        // Each player's draws are counted apart, from the start notify of this round.
+        bocOfPlayer[_nickname] = bocOfPlayer.GetValueOrDefault(_nickname) + 1;
 
         for (int i = 0; i < lstPlayer.Count; i++)
         {
@@ -767,10 +772,9 @@ public class XiDachManager : MonoBehaviour
                 if (lstPlayer[i].transform.Find("Ten").GetComponent<Text>().text == _nickname.Trim())
                 {
                     lstPlayerCurrent.Add(lstPlayer[i]);
-                    // Shows two dealt cards plus one back per draw notify counted since boc was
-                    // last reset. For example, after the third notify boc is 3 and five card backs
-                    // are set.
-                    for (int j = 0; j < boc + 2; j++)
+                    // Shows two dealt cards plus one back per draw notify of this player. For
+                    // example, after his third notify five card backs are set.
+                    for (int j = 0; j < bocOfPlayer[_nickname] + 2; j++)
                     {
                         lstPlayer[i].GetComponent<XDPlayerObj>().lstCard[j].GetComponent<RawImage>().texture = baiUp.texture;
                     }
@@ -838,12 +842,12 @@ public class XiDachManager : MonoBehaviour
                 lstPlayer[j].transform.Find("Ten").GetComponent<Text>().text = gamePlayerInfos[j]["nickname"];
                 lstPlayer[j].transform.Find("Tien").GetComponent<Text>().text = _toPrettyString(gamePlayerInfos[j]["money"].AsLong);
                 
-                if (lstPlayer[j].GetComponent<XDPlayerObj>().isBanker == 1)
+                if (gamePlayerInfos[j]["isBanker"].AsInt == 1)
                 {
                     lstPlayer[j].GetComponent<XDPlayerObj>().txtTienCuoc.text = "";
                     lstPlayer[j].GetComponent<XDPlayerObj>().imageXeng.SetActive(false);
                 }
-                else if (lstPlayer[j].GetComponent<XDPlayerObj>().isBanker == 0)
+                else if (gamePlayerInfos[j]["isBanker"].AsInt == 0)
                 {
                     lstPlayer[j].GetComponent<XDPlayerObj>().txtTienCuoc.text = bet.ToString();
                     lstPlayer[j].GetComponent<XDPlayerObj>().imageXeng.SetActive(true);
@@ -899,7 +903,7 @@ public class XiDachManager : MonoBehaviour
                 buttonBatDau.SetActive(false);
             }
         }
-        else if(isReadyAll == 1 && isBanker == 1)
+        else if(isReadyAll == 1 && isBanker == 1 && gameState == 0)
         {
             buttonBatDau.SetActive(true);
             Countdown_Start();
@@ -1204,15 +1208,14 @@ public class XiDachManager : MonoBehaviour
 
     /// <summary>
     /// Groups thousands with the current culture's separator, for example 1234567 gives
-    /// "1,234,567". The two digit placeholders turn 5 into "05", which is why 0 is handled
-    /// separately.
+    /// "1,234,567" and 5 gives "5".
     /// </summary>
     public string _toPrettyString(long number)
     {
         string s = string.Empty;
         if (number != 0)
         {
-            s = string.Format("{0:0,0}", number);
+            s = string.Format("{0:#,0}", number);
         }
         else
         {
@@ -1316,7 +1319,7 @@ public class XiDachManager : MonoBehaviour
         while (currCountdownValue > 0)
         {
             // isReadyPlayer is set to 1 by btnReady or by a start notify. That ends this loop on
-            // its next check.
+            // its next check, as does a round that starts, or is watched, while not ready.
             if(isReadyPlayer == 0 && gameState == 0)
             {
                 yield return new WaitForSeconds(1);
@@ -1355,6 +1358,10 @@ public class XiDachManager : MonoBehaviour
                 txtResult.text = "";
                 break;
             }
+            else
+            {
+                break;
+            }
         }
         if (isReadyPlayer == 0 && isBanker == 0 && gameState == 0)
         {
@@ -1370,10 +1377,11 @@ public class XiDachManager : MonoBehaviour
 
     void Countdown_Start()
     {
-        if (isDangXem)
+        if (isDangXem || isCountdownStart)
         {
             return;
         }
+        isCountdownStart = true;
         StartCoroutine(StartCountdownStart(5));
     }
 
@@ -1397,7 +1405,7 @@ public class XiDachManager : MonoBehaviour
         }
         currCountdownValue = countdownValue;
         // Leaving the loop by any route falls through to btnStartGame below, which sends
-        // game_start.
+        // game_start, unless the banker has already pressed start.
         while (currCountdownValue > 0 && !checkStart)
         {
             if (isReadyAll == 1 && gameState == 0)
@@ -1440,8 +1448,12 @@ public class XiDachManager : MonoBehaviour
         Debug.Log("Count Done !!!");
         currCountdownValue = 0;
         txtResult.text = "";
+        isCountdownStart = false;
 
-        btnStartGame();
+        if (!checkStart)
+        {
+            btnStartGame();
+        }
         buttonBatDau.SetActive(false);
     }
 
@@ -1455,12 +1467,11 @@ public class XiDachManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Auto-reveal countdown. Ticks happen only when isFinishBocBai is 1. Either way, the banker
-    /// sends the reveal afterwards.
+    /// Auto-reveal countdown. Ticks happen only when isFinishBocBai is 1. Afterwards the banker
+    /// sends the reveal, unless he has revealed already.
     /// </summary>
     IEnumerator StartCountdownXong(float countdownValue = 7)
     {
-        checkXong = false;
         txtResult.gameObject.SetActive(true);
         currCountdownValue = countdownValue;
         if (isFinishBocBai == 1)
@@ -1470,9 +1481,9 @@ public class XiDachManager : MonoBehaviour
                 yield return new WaitForSeconds(1);
                 currCountdownValue--;
                 txtResult.text = "Tự động lật bài trong " + currCountdownValue.ToString() + "s";
-                // The loop keeps counting only while checkXong is true. It is cleared at the top
-                // of this coroutine and set by btnLatBai and btnReady.
-                if (checkXong == false)
+                // The loop stops once checkXong is true. It is cleared when a round is dealt
+                // (OnGameStartNotify) and set by btnLatBai and btnReady.
+                if (checkXong == true)
                 {
                     txtResult.text = "";
                     break;
@@ -1483,7 +1494,7 @@ public class XiDachManager : MonoBehaviour
 
         Debug.Log("Count Done !!!");
         txtResult.text = "";
-        if (isBanker == 1)
+        if (isBanker == 1 && checkXong == false)
         {
             btnLatBai();
         }

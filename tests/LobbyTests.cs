@@ -143,6 +143,7 @@ namespace Tests
                 c.Do("click DoProgress.displayHistoryBomTan").Expect("txtSoTienDat = 1,000");
                 c.Do("click DoProgress.StopAutoRotateBomTan", "click DoProgress.leaveRoomBomTan").Expect("[hide] PanelBomTan").Do("wait 0.5");
                 NoMoreSpins(c, "mini_bom_tan_start", "1.5");
+                Assert.Equal("sprBtnStopBomTan0", GameManager.instance.btnStopBomTan.GetComponent<Image>().sprite.name);
             }
         }
 
@@ -165,6 +166,11 @@ namespace Tests
                 c.Do("wait 4", "click KimCuongManager.btnHistory").Expect("txtSoTienDat = 11,000");
                 c.Do("click KimCuongManager.btnQuayNhanh", "click KimCuongManager.btnTuQuay", "wait 3", "click KimCuongManager.btnTuQuay");
                 Assert.True(Spins(c, "mini_kim_cuong_start") >= 2);
+                // a shorter history (the other room type's) leaves none of the longer one's rows shown
+                c.Do("click KimCuongManager.btnHistory", "wait 0.3", "click KimCuongManager.ChangeRoom", "wait 0.3", "click KimCuongManager.btnQuay")
+                    .Expect("\"mini_kim_cuong_start\",{\"status\":0");
+                c.Do("wait 4", "click KimCuongManager.btnHistory", "wait 0.3");
+                Assert.Equal(1, KimCuongManager.instance.lstSlotHistoryElement.Count(r => r.activeSelf));
                 c.Do("click KimCuongManager.btnHelp").Expect("[show] panelHelp");
                 c.Do("click KimCuongManager.btnTuQuay", "wait 0.5", "click KimCuongManager.Close PanelKimCuong").Expect("[hide] PanelKimCuong").Do("wait 1");
                 NoMoreSpins(c, "mini_kim_cuong_start", "4");

@@ -82,6 +82,10 @@ namespace Tests
                 Assert.False(c.Printed("[show] panelChangeLink"));
                 c.Do("press", "wait 1.2", "release", "wait 0.1", "click LogoChangeLink.Up")
                     .Expect("[show] panelChangeLink").Expect("[text] txtPortServer = " + server.Port);
+                // an address that does not parse is not saved, and the connection stays
+                c.Do("click LogoChangeLink.btnServerOther", "click LogoChangeLink.btnChuyenServer", "wait 0.3");
+                Assert.Equal("127.0.0.1", PlayerPrefs.GetString("server"));
+                Assert.False(c.Printed("[error]"));
                 c.Do("click LogoChangeLink.btnServerOther", "type LogoChangeLink.txtTenServer  127.0.0.1 ",
                     "type LogoChangeLink.txtPortServer " + second.Port, "click LogoChangeLink.Http", "click LogoChangeLink.btnChuyenServer")
                     .Expect("[hide] panelChangeLink").Expect("Conected !!!");

@@ -22,6 +22,9 @@ namespace Tests
                 c.Do("click DoProgress.doProgress 20000").Expect("btnButton0/0 =  20,000");
                 c.Do("click DoProgress.ProgressOneNumber 5").Expect("btnButton0/0 =  200,005");
                 c.Do("click DoProgress.clickOrderButton 1").Expect("btnButton0/0 = Đặt").Expect("btnButton1/0 = 0");
+                // choosing the same side again starts its amount from the 0 its label shows
+                c.Do("click DoProgress.clickOrderButton 0", "click DoProgress.ClickNumber 1000", "click DoProgress.clickOrderButton 0",
+                    "click DoProgress.ClickNumber 1000").Expect("btnButton0/0 =  1,000");
             }
         }
 

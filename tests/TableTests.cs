@@ -1,4 +1,7 @@
+using System.Linq;
 using System.Text.Json;
+using System.Threading.Tasks;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -20,6 +23,18 @@ namespace Tests
 
         static int RoomOf(JsonElement joinReply) { return joinReply.GetProperty("gameRoomInfo").GetProperty("roomId").GetInt32(); }
 
+        /// <summary>The payload that names a regular xì dách room.</summary>
+        static object XiDach(int room) { return new { roomType = 1, gameType = 13, roomId = room, password = "" }; }
+
+        /// <summary>A regular xì dách room the banker creates, with a player seated and ready.</summary>
+        static int XiDachRoomWithReadyPlayer(Peer banker, Peer player)
+        {
+            int room = RoomOf(banker.Call("game_create_room", new { roomType = 1, gameType = 13, bet = 1000, password = "" }, "game_join_room"));
+            player.Call("game_join_room", XiDach(room));
+            player.Call("game_ready", XiDach(room));
+            return room;
+        }
+
         /// <summary>Refreshes the room list and clicks the row of that room.</summary>
         static void ClickRoom(Client c, int room)
         {
@@ -35,10 +50,14 @@ namespace Tests
         public void J10_Lobby_PickGameAndType_ListFills_RefreshHelpBack()
         {
             using (Peer peer = new Peer(server))
+            using (Peer second = new Peer(server))
+            using (Peer third = new Peer(server))
             using (Client c = AtTables("XiDach", "btnGame_XiDzach"))
             {
-                int room = RoomOf(peer.Call("game_create_room", new { roomType = 0, gameType = 13, bet = 10000, password = "" }, "game_join_room"));
-                c.Do("click UIManager.btnPlay_WithGold").Expect("[text] txtTittle = Xì Dzách - VIP").Expect("txtSoPhong = " + (room + 1));
+                // three new rooms in one list, more than the rows made so far: a row for each
+                int[] rooms = new[] { peer, second, third }.Select(p => RoomOf(p.Call("game_create_room", new { roomType = 0, gameType = 13, bet = 10000, password = "" }, "game_join_room"))).ToArray();
+                c.Do("click UIManager.btnPlay_WithGold").Expect("[text] txtTittle = Xì Dzách - VIP");
+                foreach (int room in rooms) c.Expect("txtSoPhong = " + (room + 1));
                 c.Do("click UIManager.btnRefresh").Expect("\"game_room_list\"");
                 c.Do("click UIManager.btnPlay_WithSilver").Expect("[text] txtTittle = Xì Dzách - Thường").Expect("\"gameRooms\":[]");
                 c.Do("click UIManager.btnHelp", "click UIManager.btnBack").Expect("[hide] panelSelectRoom");
@@ -87,27 +106,68 @@ namespace Tests
                 c.Expect("[show] panelKickRoom").Expect("[text] txtLogKickRoom = Bạn đã bị chủ phòng mời ra khỏi bàn");
                 c.Do("click UIManager.btnKickroom").Expect("[show] panelSelectRoom");
             }
+            // leaving while the auto-ready countdown runs, then watching that room's round: the client keeps running
+            using (Peer banker = new Peer(server))
+            using (Peer player = new Peer(server))
+            using (Client c = AtTables("XiDach", "btnGame_XiDzach"))
+            {
+                int room = XiDachRoomWithReadyPlayer(banker, player);
+                ClickRoom(c, room);
+                c.Expect("Tự động sẵn sàng trong");
+                c.Do("click XiDachManager.btnBackToSelectRoom").Expect("Send LeaveRoom");
+                Assert.Equal(0, banker.Call("game_start", XiDach(room)).GetProperty("status").GetInt32());
+                Assert.True(Task.Run(() => { ClickRoom(c, room); c.Expect("[text] txtResult = Đang xem...").Do("wait 1.5"); }).Wait(30000), "the client froze");
+            }
         }
 
         [Fact]
         public void J13_XiDachRound_ReadyStartDrawRevealFinish()
         {
             using (Peer banker = new Peer(server))
+            using (Peer player = new Peer(server))
             using (Client c = AtTables("XiDach", "btnGame_XiDzach"))
             {
-                int room = RoomOf(banker.Call("game_create_room", new { roomType = 1, gameType = 13, bet = 1000, password = "" }, "game_join_room"));
+                int room = XiDachRoomWithReadyPlayer(banker, player);
                 ClickRoom(c, room);
                 c.Expect("[text] txtIdTable = " + room);
                 c.Do("click XiDachManager.btnReady").Expect("\"game_ready\",{\"status\":0}");
-                Assert.Equal(0, banker.Call("game_start", new { roomType = 1, gameType = 13, roomId = room }).GetProperty("status").GetInt32());
+                Assert.Equal(0, banker.Call("game_start", XiDach(room)).GetProperty("status").GetInt32());
                 c.Expect("\"game_start_notify\"").Expect("[show] _btnBocBai", 5);
                 c.Do("click XiDachManager.btnBocBai").Expect("\"game_boc_bai\",{\"status\":0");
                 c.Do("click XiDachManager.btnLatBai").Expect("\"xi_dach_finish_boc_bai\",{\"status\":0");
+                player.Call("game_boc_bai", XiDach(room));
+                player.Call("xi_dach_finish_boc_bai", XiDach(room));
                 banker.Next("xi_dach_state_change");
-                banker.Call("xi_dach_finish_boc_bai", new { roomType = 1, gameType = 13, roomId = room });
+                // each seat shows its own cards: the banker's draw after another player's gives it three
+                banker.Call("game_boc_bai", XiDach(room));
+                c.Expect("\"game_boc_bai_notify\",{\"nickName\":\"" + banker.Nickname).Do("wait 0.1");
+                XDPlayerObj seat = XiDachManager.instance.lstPlayer.Select(p => p.GetComponent<XDPlayerObj>()).First(p => p.nickname == banker.Nickname);
+                Assert.Equal(3, seat.lstCard.Count(card => card.GetComponent<RawImage>().texture != null));
+                banker.Call("xi_dach_finish_boc_bai", XiDach(room));
                 c.Expect("\"game_finish\"").Expect("txtmoneyWin = ");
                 Assert.True(server.Logged("[round] room " + room + " gameType 13"));
                 Assert.DoesNotContain(c.Host.Lines, l => l.StartsWith("[error]"));
+            }
+            // the client as banker: its countdown starts the round once, and its finished hand is revealed after the
+            // auto-reveal countdown
+            using (Peer player = new Peer(server))
+            using (Client c = AtTables("XiDach", "btnGame_XiDzach"))
+            {
+                c.Do("click UIManager.btnShowCreateRoom", "click UIManager.btnSelectBet_CreateRoom 1", "click UIManager.btnCreateRoom").Expect("[text] txtIdTable = ");
+                int room = int.Parse(c.Host.Lines.FindLast(l => l.StartsWith("[text] txtIdTable = ")).Substring(20));
+                player.Call("game_join_room", XiDach(room));
+                player.Call("game_ready", XiDach(room));
+                c.Expect("Send StartGame !!!");
+                player.Next("game_start_notify");
+                player.Call("xi_dach_finish_boc_bai", XiDach(room));
+                c.Expect("[show] _btnBocBai", 5);
+                for (int i = 0; i < 3 && !c.Host.Lines.Any(l => l.StartsWith("[log] [\"game_boc_bai\"") && l.EndsWith("\"isFinishBocBai\":1}]")); i++)
+                    c.Do("click XiDachManager.btnBocBai").Expect("\"game_boc_bai\",{\"status\":0");
+                c.Do("wait 2");
+                Assert.False(c.Printed("Send LatBai"));
+                c.Expect("\"game_finish\"", 8);
+                Assert.Equal(1, c.Host.Lines.Count(l => l == "[log] Send StartGame !!!"));
+                Assert.Equal(1, c.Host.Lines.Count(l => l == "[log] Send LatBai !!!"));
             }
         }
 
