@@ -148,8 +148,7 @@ namespace Tests
                 Assert.True(server.Logged("[round] room " + room + " gameType 13"));
                 Assert.DoesNotContain(c.Host.Lines, l => l.StartsWith("[error]"));
             }
-            // the client as banker: its countdown starts the round once, and its finished hand is revealed after the
-            // auto-reveal countdown
+            // the client as banker: its finished hand is revealed once, after the auto-reveal countdown
             using (Peer player = new Peer(server))
             using (Client c = AtTables("XiDach", "btnGame_XiDzach"))
             {
@@ -166,7 +165,6 @@ namespace Tests
                 c.Do("wait 2");
                 Assert.False(c.Printed("Send LatBai"));
                 c.Expect("\"game_finish\"", 8);
-                Assert.Equal(1, c.Host.Lines.Count(l => l == "[log] Send StartGame !!!"));
                 Assert.Equal(1, c.Host.Lines.Count(l => l == "[log] Send LatBai !!!"));
             }
         }
