@@ -57,7 +57,6 @@ public class XiDachManager : MonoBehaviour
     /// set.
     /// </summary>
     bool isDangXem;
-    int boc;
     /// <summary>Draw notifies this round, by nickname. Reset when a round starts.</summary>
     Dictionary<string, int> bocOfPlayer = new Dictionary<string, int>();
     int isFinishBocBai;
@@ -564,7 +563,6 @@ public class XiDachManager : MonoBehaviour
             return;
         }
         dem = 0;
-        boc = 0;
         bocOfPlayer.Clear();
         checkXong = false;
         var data = JSON.Parse(packet.ToString());
@@ -615,7 +613,6 @@ public class XiDachManager : MonoBehaviour
 
         if (status == 0)
         {
-            boc = 0;
             buttonBatDau.SetActive(false);
         }
         else
@@ -1305,7 +1302,6 @@ public class XiDachManager : MonoBehaviour
     IEnumerator StartCountdownReady(float countdownValue = 10)
     {
         dem = 0;
-        boc = 0;
         txtResult.gameObject.SetActive(true);
         if (isBanker == 0)
         {

@@ -26,12 +26,18 @@ namespace Tests
         /// <summary>The payload that names a regular xì dách room.</summary>
         static object XiDach(int room) { return new { roomType = 1, gameType = 13, roomId = room, password = "" }; }
 
+        /// <summary>A player sits at a regular xì dách room and is ready.</summary>
+        static void SitReady(Peer player, int room)
+        {
+            player.Call("game_join_room", XiDach(room));
+            player.Call("game_ready", XiDach(room));
+        }
+
         /// <summary>A regular xì dách room the banker creates, with a player seated and ready.</summary>
         static int XiDachRoomWithReadyPlayer(Peer banker, Peer player)
         {
             int room = RoomOf(banker.Call("game_create_room", new { roomType = 1, gameType = 13, bet = 1000, password = "" }, "game_join_room"));
-            player.Call("game_join_room", XiDach(room));
-            player.Call("game_ready", XiDach(room));
+            SitReady(player, room);
             return room;
         }
 
@@ -154,8 +160,7 @@ namespace Tests
             {
                 c.Do("click UIManager.btnShowCreateRoom", "click UIManager.btnSelectBet_CreateRoom 1", "click UIManager.btnCreateRoom").Expect("[text] txtIdTable = ");
                 int room = int.Parse(c.Host.Lines.FindLast(l => l.StartsWith("[text] txtIdTable = ")).Substring(20));
-                player.Call("game_join_room", XiDach(room));
-                player.Call("game_ready", XiDach(room));
+                SitReady(player, room);
                 c.Expect("Send StartGame !!!");
                 player.Next("game_start_notify");
                 player.Call("xi_dach_finish_boc_bai", XiDach(room));
