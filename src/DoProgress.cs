@@ -1492,27 +1492,27 @@ public class DoProgress : MonoBehaviour
 
         // The board is hidden by scale 0 rather than deactivated, so it stays active in the
         // hierarchy.
-        GameManager.instance.panelSoiCau.transform.localScale = new Vector3(0, 0, 0);
+        GameManager.instance.panelSoiCau.transform.localScale = Vector3.zero;
     }
     public void openPanelSoiCau1()
     {
         GameManager.instance.panelSoiCau.SetActive(true);
-        GameManager.instance.panelSoiCau.transform.localScale = new Vector3(1, 1, 1);
+        GameManager.instance.panelSoiCau.transform.localScale = Vector3.one;
         // Both trend views stay active, and only their scale picks which one is visible.
         // openPanelSoiCau2 does the reverse.
         GameManager.instance.panelSoiCau1.SetActive(true);
         GameManager.instance.panelSoiCau2.SetActive(true);
-        GameManager.instance.panelSoiCau1.transform.localScale = new Vector3(1, 1, 1);
-        GameManager.instance.panelSoiCau2.transform.localScale = new Vector3(0, 0, 0);
+        GameManager.instance.panelSoiCau1.transform.localScale = Vector3.one;
+        GameManager.instance.panelSoiCau2.transform.localScale = Vector3.zero;
     }
     public void openPanelSoiCau2()
     {
         GameManager.instance.panelSoiCau.SetActive(true);
-        GameManager.instance.panelSoiCau.transform.localScale = new Vector3(1, 1, 1);
+        GameManager.instance.panelSoiCau.transform.localScale = Vector3.one;
         GameManager.instance.panelSoiCau1.SetActive(true);
         GameManager.instance.panelSoiCau2.SetActive(true);
-        GameManager.instance.panelSoiCau1.transform.localScale = new Vector3(0, 0, 0);
-        GameManager.instance.panelSoiCau2.transform.localScale = new Vector3(1, 1, 1);
+        GameManager.instance.panelSoiCau1.transform.localScale = Vector3.zero;
+        GameManager.instance.panelSoiCau2.transform.localScale = Vector3.one;
     }
     public void _AddTaiXiuChat(string nickname, string text)
     {

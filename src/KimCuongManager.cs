@@ -90,7 +90,7 @@ public class KimCuongManager : MonoBehaviour
     private int t1;
     private int t2;
     private int t3;
-    Vector3 posEnable = new Vector3(0, 0, 0);
+    Vector3 posEnable = Vector3.zero;
     Vector3 posDisable = new Vector3(0, 2000, 0);
     private bool isQuayNhanh;
     private float currCountdownValue;
@@ -591,7 +591,7 @@ public class KimCuongManager : MonoBehaviour
             _btnDongDatCuoc.GetComponent<Button>().enabled = false;
             for (int i = 0; i < diamondElement.Count; i++)
             {
-                diamondElement[i].transform.localScale = new Vector3(1, 1, 1);
+                diamondElement[i].transform.localScale = Vector3.one;
                 diamondElement[i].transform.rotation = Quaternion.identity;
 
             }
@@ -980,7 +980,7 @@ public class KimCuongManager : MonoBehaviour
         txtMoneyWin.gameObject.SetActive(false);
         for (int i = 0; i < diamondElement.Count; i++)
         {
-            diamondElement[i].transform.localScale = new Vector3(1, 1, 1);
+            diamondElement[i].transform.localScale = Vector3.one;
             diamondElement[i].transform.rotation = Quaternion.identity;
         }
     }
@@ -1144,7 +1144,7 @@ public class KimCuongManager : MonoBehaviour
         txtMoneyWin.gameObject.SetActive(false);
         for (int i = 0; i < diamondElement.Count; i++)
         {
-            diamondElement[i].transform.localScale = new Vector3(1, 1, 1);
+            diamondElement[i].transform.localScale = Vector3.one;
             diamondElement[i].transform.rotation = Quaternion.identity;
         }
 

@@ -233,7 +233,7 @@ public class LogIn : MonoBehaviour
 
             if (panelLoadingWhenLogIn != null)
             {
-				panelLoadingWhenLogIn.GetComponent<RectTransform>().localPosition = new Vector3(0, 0, 0);
+				panelLoadingWhenLogIn.GetComponent<RectTransform>().localPosition = Vector3.zero;
 			}
 			SceneManager.LoadScene(1);
 		}
@@ -320,7 +320,7 @@ public class LogIn : MonoBehaviour
 				PlayerPrefs.SetInt("LogInStatus", 1);
 				if (panelLoadingWhenLogIn != null)
 				{
-					panelLoadingWhenLogIn.GetComponent<RectTransform>().localPosition = new Vector3(0, 0, 0);
+					panelLoadingWhenLogIn.GetComponent<RectTransform>().localPosition = Vector3.zero;
 				}
 				SceneManager.LoadScene(1);
 			}
@@ -426,7 +426,7 @@ public class LogIn : MonoBehaviour
 	{
 		if (panelLoadingWhenLogIn != null)
 		{
-			panelLoadingWhenLogIn.GetComponent<RectTransform>().localPosition = new Vector3(0, 0, 0);
+			panelLoadingWhenLogIn.GetComponent<RectTransform>().localPosition = Vector3.zero;
 		}
 		if (FB.IsLoggedIn)
 		{
@@ -518,7 +518,7 @@ public class LogIn : MonoBehaviour
 				parameters.Add("captchaPassword", txtCapcha.text);
 			}
 
-			panelLoadingWhenLogIn.GetComponent<RectTransform>().localPosition = new Vector3(0, 0, 0);
+			panelLoadingWhenLogIn.GetComponent<RectTransform>().localPosition = Vector3.zero;
 			Managers.Instance.ClientSendEventToServer("login", parameters);
 		}
 		else
@@ -606,7 +606,7 @@ public class LogIn : MonoBehaviour
 			PlayerPrefs.SetString("name", tenNV.text);
 			if (panelLoadingWhenLogIn != null)
 			{
-				panelLoadingWhenLogIn.GetComponent<RectTransform>().localPosition = new Vector3(0, 0, 0);
+				panelLoadingWhenLogIn.GetComponent<RectTransform>().localPosition = Vector3.zero;
 			}
 		}
 		else
@@ -797,7 +797,7 @@ public class LogIn : MonoBehaviour
     /// </summary>
     public void ActiveObject(GameObject _g)
 	{
-		_g.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
+		_g.GetComponent<RectTransform>().localPosition = Vector3.zero;
 	}
 
 	public void DeActiveObject(GameObject _g)
@@ -814,7 +814,7 @@ public class LogIn : MonoBehaviour
 		using (WWW www = new WWW(_url))
 		{
 			yield return www;
-			image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+			image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
 		}
 	}
 }

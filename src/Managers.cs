@@ -89,9 +89,9 @@ public class Managers : MonoBehaviour {
         if (InternetConnection.InternetActive () == false) {
 
             if (temp == null) {
-                temp = Instantiate (panelReconnecting, new Vector3 (0, 0, 0), Quaternion.identity,
+                temp = Instantiate (panelReconnecting, Vector3.zero, Quaternion.identity,
                     GameObject.Find ("Canvas").gameObject.transform);
-                temp.GetComponent<RectTransform> ().localPosition = new Vector3 (0, 0, 0);
+                temp.GetComponent<RectTransform> ().localPosition = Vector3.zero;
                 temp.SetActive (true);
             }
         } else if (manager != null && manager.State.Equals (SocketManager.States.Open)) {
@@ -135,9 +135,9 @@ public class Managers : MonoBehaviour {
         if (temp != null) {
             temp.SetActive (true);
         } else {
-            temp = Instantiate (panelReconnecting, new Vector3 (0, 0, 0), Quaternion.identity,
+            temp = Instantiate (panelReconnecting, Vector3.zero, Quaternion.identity,
                 GameObject.Find ("Canvas").gameObject.transform);
-            temp.GetComponent<RectTransform> ().localPosition = new Vector3 (0, 0, 0);
+            temp.GetComponent<RectTransform> ().localPosition = Vector3.zero;
             temp.SetActive (true);
         }
     }

@@ -29,7 +29,7 @@ public class ThreeTreesManager : MonoBehaviour
     public List<GameObject> lstPlayer = new List<GameObject>();
 
     int roomType, idRoom, isBanker, gameState;
-    private Vector3 posEnable = new Vector3(0, 0, 0);
+    private Vector3 posEnable = Vector3.zero;
     private Vector3 posDisable = new Vector3(0, 2000, 0);
 
     void Awake()

@@ -86,7 +86,7 @@ public class UIManager : MonoBehaviour
     #endregion
 
     #region Vector3
-    private Vector3 posEnable = new Vector3(0, 0, 0);
+    private Vector3 posEnable = Vector3.zero;
     /// <summary>
     /// 2000 units up puts a panel off screen while it stays active.
     /// </summary>

@@ -47,7 +47,7 @@ public class XiDachManager : MonoBehaviour
     public List<GameObject> lstCardtoShare = new List<GameObject>();
     public Transform posStartShare;
 
-    private Vector3 posEnable = new Vector3(0, 0, 0);
+    private Vector3 posEnable = Vector3.zero;
     private Vector3 posDisable = new Vector3(0, 2000, 0);
     int dem;
     string nickname;
