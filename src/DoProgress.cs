@@ -537,7 +537,7 @@ public class DoProgress : MonoBehaviour
             }
 
         }
-        Debug.Log((String.Empty + PlayerPrefs.GetString("addAgency")));
+        Debug.Log(PlayerPrefs.GetString("addAgency"));
         // Nothing is sent for an empty nickname. When something is sent, the agency list is
         // requested again right after the type change so the panel picks up the new entry.
         if (PlayerPrefs.GetString("addAgency") != string.Empty)

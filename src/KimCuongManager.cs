@@ -103,7 +103,7 @@ public class KimCuongManager : MonoBehaviour
     {
         for (int i = 0; i < diamondElement.Count; i++)
         {
-            diamondElement[i].gameObject.SetActive(false);
+            diamondElement[i].SetActive(false);
         }
         isChangeRoomType = true;
         isTuQuay = true;
@@ -162,7 +162,7 @@ public class KimCuongManager : MonoBehaviour
             #region Xoay Scroll
             for (int i = 0; i < diamondElement.Count; i++)
             {
-                diamondElement[i].gameObject.SetActive(false);
+                diamondElement[i].SetActive(false);
             }
             for (int i = 0; i < btnDuongElement.Count; i++)
             {
@@ -228,7 +228,7 @@ public class KimCuongManager : MonoBehaviour
 
             for (int i = 0; i < diamondElement.Count; i++)
             {
-                diamondElement[i].gameObject.SetActive(true);
+                diamondElement[i].SetActive(true);
             }
             scrollFake0.gameObject.SetActive(false);
             scrollFake1.gameObject.SetActive(false);
@@ -275,7 +275,7 @@ public class KimCuongManager : MonoBehaviour
                 {
                     for (int i = 0; i < tru; i++)
                     {
-                        GameObject ele = Instantiate(SlotHitoryElement, content, false).gameObject;
+                        GameObject ele = Instantiate(SlotHitoryElement, content, false);
                         lstSlotHistoryElement.Add(ele);
                     }
                 }
@@ -441,7 +441,7 @@ public class KimCuongManager : MonoBehaviour
 
         for (int i = 0; i < diamondElement.Count; i++)
         {
-            diamondElement[i].gameObject.SetActive(true);
+            diamondElement[i].SetActive(true);
         }
         _btnQuay.GetComponent<Image>().color = new Color32(255, 255, 255, 255);
         _btnTuQuay.transform.GetChild(0).gameObject.SetActive(false);
@@ -564,7 +564,7 @@ public class KimCuongManager : MonoBehaviour
 
             for (int i = 0; i < diamondElement.Count; i++)
             {
-                diamondElement[i].gameObject.SetActive(true);
+                diamondElement[i].SetActive(true);
             }
             scrollFake0.gameObject.SetActive(false);
             scrollFake1.gameObject.SetActive(false);

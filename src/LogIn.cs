@@ -115,7 +115,7 @@ public class LogIn : MonoBehaviour
 
 		if (txtLog == null)
 		{
-			txtLog = GameObject.Find("txtLog").gameObject.GetComponent<Text>();
+			txtLog = GameObject.Find("txtLog").GetComponent<Text>();
 		}
 		// GetInt returns 0 when the key is absent, so a first run also shows the main panel,
 		// prefilled with the last saved username.
@@ -395,7 +395,7 @@ public class LogIn : MonoBehaviour
 			}
 			else
 			{
-				txtTenDN = GameObject.FindGameObjectWithTag("txtTenDN").gameObject.GetComponent<InputField>();
+				txtTenDN = GameObject.FindGameObjectWithTag("txtTenDN").GetComponent<InputField>();
 				txtTenDN.text = PlayerPrefs.GetString("username");
 			}
 
@@ -414,7 +414,7 @@ public class LogIn : MonoBehaviour
 			}
 			else
 			{
-				txtLog = GameObject.Find("txtLog").gameObject.GetComponent<Text>();
+				txtLog = GameObject.Find("txtLog").GetComponent<Text>();
 				if (txtLog.text != null)
 				{
 					txtLog.text = result[1]["message"];

@@ -156,7 +156,7 @@ public class MoneyTopHu : MonoBehaviour
 
                 topHuElement[i].GetComponent<TopHuElementInfo>().Clear();
                 topHuElement[i].GetComponent<TopHuElementInfo>().SetInfo(lstTopHuInfos[i].iconGame, lstTopHuInfos[i].gameName,
-                    _toPrettyString(long.Parse(lstTopHuInfos[i].moneyRoom[0][BetID].ToString())), long.Parse(lstTopHuInfos[i].moneyRoom[0][BetID].ToString()));
+                    _toPrettyString(lstTopHuInfos[i].moneyRoom[0][BetID]), lstTopHuInfos[i].moneyRoom[0][BetID]);
 
             }
         }
@@ -179,7 +179,7 @@ public class MoneyTopHu : MonoBehaviour
             {
                 topHuElement[i].GetComponent<TopHuElementInfo>().Clear();
                 topHuElement[i].GetComponent<TopHuElementInfo>().SetInfo(lstTopHuInfos[i].iconGame, lstTopHuInfos[i].gameName,
-                    _toPrettyString(long.Parse(lstTopHuInfos[i].moneyRoom[1][BetID].ToString())), long.Parse(lstTopHuInfos[i].moneyRoom[1][BetID].ToString()));
+                    _toPrettyString(lstTopHuInfos[i].moneyRoom[1][BetID]), lstTopHuInfos[i].moneyRoom[1][BetID]);
             }
         }
     }
@@ -253,7 +253,7 @@ public class MoneyTopHu : MonoBehaviour
             {
                 topHuElement[i].GetComponent<TopHuElementInfo>().Clear();
                 topHuElement[i].GetComponent<TopHuElementInfo>().SetInfo(lstTopHuInfos[i].iconGame, lstTopHuInfos[i].gameName,
-                    _toPrettyString(long.Parse(lstTopHuInfos[i].moneyRoom[0][BetID].ToString())), long.Parse(lstTopHuInfos[i].moneyRoom[0][BetID].ToString()));
+                    _toPrettyString(lstTopHuInfos[i].moneyRoom[0][BetID]), lstTopHuInfos[i].moneyRoom[0][BetID]);
             }
         }
         else
@@ -268,7 +268,7 @@ public class MoneyTopHu : MonoBehaviour
             {
                 topHuElement[i].GetComponent<TopHuElementInfo>().Clear();
                 topHuElement[i].GetComponent<TopHuElementInfo>().SetInfo(lstTopHuInfos[i].iconGame, lstTopHuInfos[i].gameName,
-                   _toPrettyString(long.Parse(lstTopHuInfos[i].moneyRoom[1][BetID].ToString())), long.Parse(lstTopHuInfos[i].moneyRoom[1][BetID].ToString()));
+                   _toPrettyString(lstTopHuInfos[i].moneyRoom[1][BetID]), lstTopHuInfos[i].moneyRoom[1][BetID]);
             }
         }
     }
@@ -486,7 +486,7 @@ public class MoneyTopHu : MonoBehaviour
                     {
                         topHuElement[i].GetComponent<TopHuElementInfo>().Clear();
                         topHuElement[i].GetComponent<TopHuElementInfo>().SetInfo(lstTopHuInfos[i].iconGame, lstTopHuInfos[i].gameName,
-                            _toPrettyString(long.Parse(lstTopHuInfos[i].moneyRoom[0][BetID].ToString())), long.Parse(lstTopHuInfos[i].moneyRoom[0][BetID].ToString()));
+                            _toPrettyString(lstTopHuInfos[i].moneyRoom[0][BetID]), lstTopHuInfos[i].moneyRoom[0][BetID]);
                     }
                 }
             }
@@ -504,7 +504,7 @@ public class MoneyTopHu : MonoBehaviour
                     {
                         topHuElement[i].GetComponent<TopHuElementInfo>().Clear();
                         topHuElement[i].GetComponent<TopHuElementInfo>().SetInfo(lstTopHuInfos[i].iconGame, lstTopHuInfos[i].gameName,
-                            _toPrettyString(long.Parse(lstTopHuInfos[i].moneyRoom[1][BetID].ToString())), long.Parse(lstTopHuInfos[i].moneyRoom[1][BetID].ToString()));
+                            _toPrettyString(lstTopHuInfos[i].moneyRoom[1][BetID]), lstTopHuInfos[i].moneyRoom[1][BetID]);
                     }
                 }
             }
@@ -553,9 +553,9 @@ public class MoneyTopHu : MonoBehaviour
                 // STT shows a 1-based rank that follows the server's order.
                 temp.transform.Find("STT").GetComponent<Text>().text = (j + 1) + string.Empty;
                 temp.transform.Find("money").GetComponent<Text>().text = GameManager.instance._toPrettyString(dataJson[1]["noHuInfos"][j]["money"].AsLong);
-                temp.transform.Find("game").GetComponent<Text>().text = (string)dataJson[1]["noHuInfos"][j]["game"];
-                temp.transform.Find("nickname").GetComponent<Text>().text = (string)dataJson[1]["noHuInfos"][j]["nickname"];
-                temp.transform.Find("time").GetComponent<Text>().text = (string)dataJson[1]["noHuInfos"][j]["time"];
+                temp.transform.Find("game").GetComponent<Text>().text = dataJson[1]["noHuInfos"][j]["game"];
+                temp.transform.Find("nickname").GetComponent<Text>().text = dataJson[1]["noHuInfos"][j]["nickname"];
+                temp.transform.Find("time").GetComponent<Text>().text = dataJson[1]["noHuInfos"][j]["time"];
                 // Even rows get a transparent background and odd rows an opaque one, which stripes
                 // the list.
                 if (j % 2 == 0)

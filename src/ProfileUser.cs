@@ -381,7 +381,7 @@ public class ProfileUser : MonoBehaviour
 
             string noidung = "Người nhận: " + tenNguoiNhan.text;
 
-            long diamondSend = long.Parse(soDiamondChuyen.text.ToString());
+            long diamondSend = long.Parse(soDiamondChuyen.text);
 
             noidung += "\nSố Bon chuyển: " + GameManager.instance._toPrettyString(diamondSend);
 
@@ -400,8 +400,8 @@ public class ProfileUser : MonoBehaviour
                 // truncated on their own. For example, 149 gives received 14602 / 100 = 146 and
                 // fee 298 / 100 = 2, so 148 in all. This is only a preview; the real transfer is
                 // sent by _EnterCodeChuyenTienClick.
-                diamondRev = (long)((diamondSend * 98) / 100);
-                fee = (long)((diamondSend * 2) / 100);
+                diamondRev = diamondSend * 98 / 100;
+                fee = diamondSend * 2 / 100;
 
             }
 
@@ -537,7 +537,7 @@ public class ProfileUser : MonoBehaviour
             }
             if (soDiamondChuyen.text != null && soDiamondChuyen.text != string.Empty)
             {
-                data.Add("diamond", long.Parse(soDiamondChuyen.text.ToString()));
+                data.Add("diamond", long.Parse(soDiamondChuyen.text));
             }
             if (noiDungChuyenTienText.text != null && noiDungChuyenTienText.text != string.Empty)
             {

@@ -144,9 +144,9 @@ public class ThongKeDaiLyManager : MonoBehaviour
                     // SetParent keeps the world scale by default, so the local scale is reset
                     // afterwards.
                     g.transform.localScale = Vector3.one;
-                    string a = (string)j[1]["agencyTransferDiamondInfos"][j2]["time"];
+                    string a = j[1]["agencyTransferDiamondInfos"][j2]["time"];
                     Debug.Log("IN RA O DAY = " + a);
-                    g.transform.Find("timeText").GetComponent<UnityEngine.UI.Text>().text = (string)j[1]["agencyTransferDiamondInfos"][j2]["time"];
+                    g.transform.Find("timeText").GetComponent<UnityEngine.UI.Text>().text = j[1]["agencyTransferDiamondInfos"][j2]["time"];
                     g.transform.Find("diamondText").GetComponent<UnityEngine.UI.Text>().text = GameManager.instance._toPrettyString(j[1]["agencyTransferDiamondInfos"][j2]["diamond"].AsLong);
                     // Even rows are transparent and odd rows opaque white, giving alternating
                     // shading that starts with a clear row.
@@ -165,7 +165,7 @@ public class ThongKeDaiLyManager : MonoBehaviour
         {
             // A non-zero status shows the server's message in the dialog instead of rows.
             UIManager.Instance.ActiveObject(UIManager.Instance.panelDialog);
-            UIManager.Instance.txtLog.text = (string)j[1]["message"];
+            UIManager.Instance.txtLog.text = j[1]["message"];
         }
     }
 }

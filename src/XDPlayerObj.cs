@@ -39,7 +39,7 @@ public class XDPlayerObj : MonoBehaviour
             // Clear the texture as well as hiding, so last round's card face can't reappear when
             // the card is shown again.
             lstCard[i].GetComponent<RawImage>().texture = null;
-            lstCard[i].gameObject.SetActive(false);
+            lstCard[i].SetActive(false);
         }
         winner.SetActive(false);
         effectResult[0].SetActive(false);

@@ -373,7 +373,7 @@ public class XiDachManager : MonoBehaviour
             // until there is one for each room.
             while (UIManager.Instance.lstRoom.Count < gameRooms.Count)
             {
-                var _g = Instantiate(UIManager.Instance.roomPrefabs, UIManager.Instance.contentRoom, false).gameObject;
+                var _g = Instantiate(UIManager.Instance.roomPrefabs, UIManager.Instance.contentRoom, false);
                 UIManager.Instance.lstRoom.Add(_g);
             }
 
@@ -730,7 +730,7 @@ public class XiDachManager : MonoBehaviour
         else
         {
             ActiveObject(UIManager.Instance.panelDialog);
-            UIManager.Instance.txtLog.text = (string)data[1]["message"];
+            UIManager.Instance.txtLog.text = data[1]["message"];
             _btnBocBai.SetActive(false);
         }
         StartCoroutine(ShareCard(lstPlayerCurrent, 1));
@@ -1061,7 +1061,7 @@ public class XiDachManager : MonoBehaviour
                             for (int k = 0; k < cardInfos.Count; k++)
                             {
                                 lstPlayer[j].GetComponent<XDPlayerObj>().lstCard[k].GetComponent<RawImage>().texture = lstCard[cardInfos[k]["value"].AsInt].texture;
-                                lstPlayer[j].GetComponent<XDPlayerObj>().lstCard[k].gameObject.SetActive(true);
+                                lstPlayer[j].GetComponent<XDPlayerObj>().lstCard[k].SetActive(true);
                             }
                         }
                     }
@@ -1111,7 +1111,7 @@ public class XiDachManager : MonoBehaviour
                 {
                     if (lstPlayer[i].GetComponent<XDPlayerObj>().lstCard[j].GetComponent<RawImage>().texture != null)
                     {
-                        lstPlayer[i].GetComponent<XDPlayerObj>().lstCard[j].gameObject.SetActive(true);
+                        lstPlayer[i].GetComponent<XDPlayerObj>().lstCard[j].SetActive(true);
                     }
                 }
             }
@@ -1154,7 +1154,7 @@ public class XiDachManager : MonoBehaviour
     {
         for (int i = 0; i < lstPlayer.Count; i++)
         {
-            if (lstPlayer[i].gameObject.activeSelf == true)
+            if (lstPlayer[i].activeSelf == true)
             {
                 for (int j = 0; j < 5; j++)
                 {
@@ -1191,7 +1191,7 @@ public class XiDachManager : MonoBehaviour
             numberTemp = (number).ToString();
             // Only four-digit values reach this branch, so the leading digit plus the remaining
             // three digits rebuilds the number with one separator.
-            convertnumber = ((long)(number / (float)1000)).ToString() + "," + numberTemp.Substring(1, numberTemp.Length - 1);
+            convertnumber = (number / 1000).ToString() + "," + numberTemp.Substring(1, numberTemp.Length - 1);
             Debug.Log("convert" + convertnumber);
         }
         else
