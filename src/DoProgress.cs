@@ -303,8 +303,7 @@ public class DoProgress : MonoBehaviour
     /// gives " 1,234,567" and 5 gives " 5", with the separator taken from the current culture.
     /// </summary>
     public string _toPrettyString(double number) {
-        string abbrevation = String.Format("{0: #,0}", number);
-        return abbrevation;
+        return String.Format("{0: #,0}", number);
     }
     public void hideGamePlayTaiXiu() {
         // y = 800 is where closeButton parks the table after leaving the room. Any other y means
@@ -342,7 +341,6 @@ public class DoProgress : MonoBehaviour
     }
    
     public string formatString(double number) {
-        string format = string.Empty;
         return null;
     }
     public void displayResultHistory(string userId)

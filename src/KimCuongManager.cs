@@ -452,7 +452,6 @@ public class KimCuongManager : MonoBehaviour
 
 
         var doc = new Dictionary<string, object>();
-        doc.Clear();
         doc.Add("gameType", gameType);
         doc.Add("roomId", roomID);
         doc.Add("roomType", roomType);

@@ -156,8 +156,7 @@ public class LogIn : MonoBehaviour
 	void SYSTEM_MAINTENANCE_NOTIFY(Socket socket, Packet packet, params object[] args)
 	{
 		var result = JSON.Parse(packet.ToString());
-		GameObject close_panel_Dialog = null;
-		close_panel_Dialog = GameObject.Find("Panel_Dialog");
+		GameObject close_panel_Dialog = GameObject.Find("Panel_Dialog");
 
 		if (close_panel_Dialog != null)
 		{
@@ -169,8 +168,7 @@ public class LogIn : MonoBehaviour
 	}
 	public void closePanel_SYSTEM_MAINTENANCE_NOTIFY()
 	{
-		GameObject close_panel_Dialog = null;
-		close_panel_Dialog = GameObject.Find("Panel_Dialog");
+		GameObject close_panel_Dialog = GameObject.Find("Panel_Dialog");
 		if (close_panel_Dialog != null)
 		{
 			close_panel_Dialog.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, 2000, 0);
@@ -591,8 +589,7 @@ public class LogIn : MonoBehaviour
 
 	public void btnNhapTen()
     {
-		string 
-			tenNgV = tenNV.text;
+		string tenNgV = tenNV.text;
 		// Accepts 4 to 20 characters with none of badChars. For example, "abc" fails on length and
 		// "ab.cd" fails on the dot.
 		if (tenNgV != null && tenNgV != string.Empty && tenNgV.Length >= 4 && tenNgV.Length <= 20

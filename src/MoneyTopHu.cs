@@ -541,32 +541,29 @@ public class MoneyTopHu : MonoBehaviour
             return;
         }
 
-        for(int i = 0; i < 1;i++)
+        for(int j = 0; j < dataJson[1]["noHuInfos"].Count;j++)
         {
-            for(int j = 0; j < dataJson[1]["noHuInfos"].Count;j++)
+            GameObject temp = Instantiate(topHuListItem);
+            // SetParent keeps the world transform by default, so the scale is reset to keep
+            // the item at its prefab size under a scaled canvas.
+            temp.transform.SetParent(topHuListContent.transform);
+            temp.transform.localScale = Vector3.one;
+            // STT shows a 1-based rank that follows the server's order.
+            temp.transform.Find("STT").GetComponent<Text>().text = (j + 1) + string.Empty;
+            temp.transform.Find("money").GetComponent<Text>().text = GameManager.instance._toPrettyString(dataJson[1]["noHuInfos"][j]["money"].AsLong);
+            temp.transform.Find("game").GetComponent<Text>().text = dataJson[1]["noHuInfos"][j]["game"];
+            temp.transform.Find("nickname").GetComponent<Text>().text = dataJson[1]["noHuInfos"][j]["nickname"];
+            temp.transform.Find("time").GetComponent<Text>().text = dataJson[1]["noHuInfos"][j]["time"];
+            // Even rows get a transparent background and odd rows an opaque one, which stripes
+            // the list.
+            if (j % 2 == 0)
             {
-                GameObject temp = Instantiate(topHuListItem);
-                // SetParent keeps the world transform by default, so the scale is reset to keep
-                // the item at its prefab size under a scaled canvas.
-                temp.transform.SetParent(topHuListContent.transform);
-                temp.transform.localScale = Vector3.one;
-                // STT shows a 1-based rank that follows the server's order.
-                temp.transform.Find("STT").GetComponent<Text>().text = (j + 1) + string.Empty;
-                temp.transform.Find("money").GetComponent<Text>().text = GameManager.instance._toPrettyString(dataJson[1]["noHuInfos"][j]["money"].AsLong);
-                temp.transform.Find("game").GetComponent<Text>().text = dataJson[1]["noHuInfos"][j]["game"];
-                temp.transform.Find("nickname").GetComponent<Text>().text = dataJson[1]["noHuInfos"][j]["nickname"];
-                temp.transform.Find("time").GetComponent<Text>().text = dataJson[1]["noHuInfos"][j]["time"];
-                // Even rows get a transparent background and odd rows an opaque one, which stripes
-                // the list.
-                if (j % 2 == 0)
-                {
-                    temp.GetComponent<Image>().color = new Color32(255, 255, 255, 0);
-                }
-                else
-                {
-                    temp.GetComponent<Image>().color = new Color32(255, 255, 255, 255);
+                temp.GetComponent<Image>().color = new Color32(255, 255, 255, 0);
+            }
+            else
+            {
+                temp.GetComponent<Image>().color = new Color32(255, 255, 255, 255);
 
-                }
             }
         }
 

@@ -228,7 +228,7 @@ public class ProfileUser : MonoBehaviour
         }
         if (txtNameUser.text != null)
         {
-            txtNameUser.text = PlayerPrefs.GetString("name"); ;
+            txtNameUser.text = PlayerPrefs.GetString("name");
         }
 
         if (txtGold != null)
@@ -799,33 +799,30 @@ public class ProfileUser : MonoBehaviour
             return;
         }
 
-        for (var j = 0;j < 1;j++)
+        for (int i = 0; i < status[1]["transferLogInfos"].Count; i++)
         {
-            for (int i = 0; i < status[1]["transferLogInfos"].Count; i++)
+            // The item prefab must have an Image and children named fromNickname, toNickname,
+            // diamondTransfer, fee, diamondRev, time and content. Otherwise Find returns null
+            // and this row throws.
+            GameObject item = Instantiate(moneyChangeLogItem);
+            item.transform.SetParent(moneyChangeLogContent.transform);
+            item.transform.localScale = Vector3.one;
+            item.transform.Find("fromNickname").GetComponent<Text>().text = status[1]["transferLogInfos"][i]["fromNickname"];
+            item.transform.Find("toNickname").GetComponent<Text>().text = status[1]["transferLogInfos"][i]["toNickname"];
+            item.transform.Find("diamondTransfer").GetComponent<Text>().text = GameManager.instance._toPrettyString(status[1]["transferLogInfos"][i]["diamondTransfer"].AsLong);
+            item.transform.Find("fee").GetComponent<Text>().text = GameManager.instance._toPrettyString(status[1]["transferLogInfos"][i]["fee"].AsLong);
+            item.transform.Find("diamondRev").GetComponent<Text>().text = GameManager.instance._toPrettyString(status[1]["transferLogInfos"][i]["diamondRev"].AsLong);
+            item.transform.Find("time").GetComponent<Text>().text = status[1]["transferLogInfos"][i]["time"];
+            item.transform.Find("content").GetComponent<Text>().text = status[1]["transferLogInfos"][i]["content"];
+            // Rows alternate between transparent (even index) and opaque white (odd index) to
+            // stripe the list.
+            if (i % 2 == 0)
             {
-                // The item prefab must have an Image and children named fromNickname, toNickname,
-                // diamondTransfer, fee, diamondRev, time and content. Otherwise Find returns null
-                // and this row throws.
-                GameObject item = Instantiate(moneyChangeLogItem);
-                item.transform.SetParent(moneyChangeLogContent.transform);
-                item.transform.localScale = Vector3.one;
-                item.transform.Find("fromNickname").GetComponent<Text>().text = status[1]["transferLogInfos"][i]["fromNickname"];
-                item.transform.Find("toNickname").GetComponent<Text>().text = status[1]["transferLogInfos"][i]["toNickname"];
-                item.transform.Find("diamondTransfer").GetComponent<Text>().text = GameManager.instance._toPrettyString(status[1]["transferLogInfos"][i]["diamondTransfer"].AsLong);
-                item.transform.Find("fee").GetComponent<Text>().text = GameManager.instance._toPrettyString(status[1]["transferLogInfos"][i]["fee"].AsLong); ;
-                item.transform.Find("diamondRev").GetComponent<Text>().text = GameManager.instance._toPrettyString(status[1]["transferLogInfos"][i]["diamondRev"].AsLong);
-                item.transform.Find("time").GetComponent<Text>().text = status[1]["transferLogInfos"][i]["time"];
-                item.transform.Find("content").GetComponent<Text>().text = status[1]["transferLogInfos"][i]["content"];
-                // Rows alternate between transparent (even index) and opaque white (odd index) to
-                // stripe the list.
-                if (i % 2 == 0)
-                {
-                    item.GetComponent<Image>().color = new Color32(255, 255, 255, 0);
-                }
-                else
-                {
-                    item.GetComponent<Image>().color = new Color32(255, 255, 255, 255);
-                }
+                item.GetComponent<Image>().color = new Color32(255, 255, 255, 0);
+            }
+            else
+            {
+                item.GetComponent<Image>().color = new Color32(255, 255, 255, 255);
             }
         }
       

@@ -135,29 +135,26 @@ public class ThongKeDaiLyManager : MonoBehaviour
                 // Old rows are already destroyed, so an empty result leaves the list blank.
                 return;
             }
-            for(int i = 0; i < 1; i++)
+            for (int j2 = 0; j2 < j[1]["agencyTransferDiamondInfos"].Count; j2++)
             {
-                for (int j2 = 0; j2 < j[1]["agencyTransferDiamondInfos"].Count; j2++)
+                GameObject g = Instantiate(itemThongKePanel);
+                g.transform.SetParent(content.transform);
+                // SetParent keeps the world scale by default, so the local scale is reset
+                // afterwards.
+                g.transform.localScale = Vector3.one;
+                string a = j[1]["agencyTransferDiamondInfos"][j2]["time"];
+                Debug.Log("IN RA O DAY = " + a);
+                g.transform.Find("timeText").GetComponent<UnityEngine.UI.Text>().text = j[1]["agencyTransferDiamondInfos"][j2]["time"];
+                g.transform.Find("diamondText").GetComponent<UnityEngine.UI.Text>().text = GameManager.instance._toPrettyString(j[1]["agencyTransferDiamondInfos"][j2]["diamond"].AsLong);
+                // Even rows are transparent and odd rows opaque white, giving alternating
+                // shading that starts with a clear row.
+                if(j2%2 == 0)
                 {
-                    GameObject g = Instantiate(itemThongKePanel);
-                    g.transform.SetParent(content.transform);
-                    // SetParent keeps the world scale by default, so the local scale is reset
-                    // afterwards.
-                    g.transform.localScale = Vector3.one;
-                    string a = j[1]["agencyTransferDiamondInfos"][j2]["time"];
-                    Debug.Log("IN RA O DAY = " + a);
-                    g.transform.Find("timeText").GetComponent<UnityEngine.UI.Text>().text = j[1]["agencyTransferDiamondInfos"][j2]["time"];
-                    g.transform.Find("diamondText").GetComponent<UnityEngine.UI.Text>().text = GameManager.instance._toPrettyString(j[1]["agencyTransferDiamondInfos"][j2]["diamond"].AsLong);
-                    // Even rows are transparent and odd rows opaque white, giving alternating
-                    // shading that starts with a clear row.
-                    if(j2%2 == 0)
-                    {
-                        g.GetComponent<UnityEngine.UI.Image>().color = new Color32(255, 255, 255, 0);
-                    }
-                    else
-                    {
-                        g.GetComponent<UnityEngine.UI.Image>().color = new Color32(255, 255, 255, 255);
-                    }
+                    g.GetComponent<UnityEngine.UI.Image>().color = new Color32(255, 255, 255, 0);
+                }
+                else
+                {
+                    g.GetComponent<UnityEngine.UI.Image>().color = new Color32(255, 255, 255, 255);
                 }
             }
         }

@@ -113,7 +113,6 @@ public class XiDachManager : MonoBehaviour
         roomType = gametype;
 
         var data = new Dictionary<string, object>();
-        data.Clear();
         data.Add("roomType", roomType);
         data.Add("gameType", UIManager.Instance.gameType);
         Managers.Instance.ClientSendEventToServer("game_room_list", data);
@@ -123,7 +122,6 @@ public class XiDachManager : MonoBehaviour
     public void GameCreateRoom(int _roomType, long _bet, string _pass)
     {
         var data = new Dictionary<string, object>();
-        data.Clear();
         data.Add("roomType", _roomType);
         data.Add("gameType", UIManager.Instance.gameType);
         data.Add("bet", _bet);
@@ -137,7 +135,6 @@ public class XiDachManager : MonoBehaviour
     public void btnJoinRoom_NoPass(int _roomId)
     {
         var data = new Dictionary<string, object>();
-        data.Clear();
         data.Add("gameType", 13);
         data.Add("roomId", _roomId);
         data.Add("roomType", roomType);
@@ -149,7 +146,6 @@ public class XiDachManager : MonoBehaviour
     public void btnJoinRoom_Pass(int _roomId, string _pass)
     {
         var data = new Dictionary<string, object>();
-        data.Clear();
         data.Add("gameType", 13);
         data.Add("roomId", _roomId);
         data.Add("roomType", roomType);
@@ -171,7 +167,6 @@ public class XiDachManager : MonoBehaviour
             lstPlayer[j].GetComponent<XDPlayerObj>().ResetPlayer();
         }
         var data = new Dictionary<string, object>();
-        data.Clear();
         data.Add("roomType", UIManager.Instance.roomType);
         data.Add("gameType", 13);
         // The room id is parsed back from the table label set on join. A label that is not a
@@ -254,7 +249,6 @@ public class XiDachManager : MonoBehaviour
     public void btnReady()
     {
         var data = new Dictionary<string, object>();
-        data.Clear();
         data.Add("roomType", roomType);
         data.Add("gameType", UIManager.Instance.gameType);
         data.Add("roomId", idRoom);
@@ -287,7 +281,6 @@ public class XiDachManager : MonoBehaviour
     {
         dem = 0;
         var data = new Dictionary<string, object>();
-        data.Clear();
         data.Add("roomType", roomType);
         data.Add("gameType", UIManager.Instance.gameType);
         data.Add("roomId", idRoom);
@@ -311,7 +304,6 @@ public class XiDachManager : MonoBehaviour
     {
         dem++;
         var data = new Dictionary<string, object>();
-        data.Clear();
         data.Add("roomType", roomType);
         data.Add("gameType", UIManager.Instance.gameType);
         data.Add("roomId", idRoom);
@@ -709,7 +701,6 @@ public class XiDachManager : MonoBehaviour
         // server message goes into a dialog and drawing is turned off.
         if (status == 0)
         {
-            lstPlayerCurrent.Clear();
             for (int i = 0; i < lstPlayer.Count; i++)
             {
                 if (lstPlayer[i].transform.Find("Ten").GetComponent<Text>().text == nickname.Trim())
@@ -758,7 +749,6 @@ public class XiDachManager : MonoBehaviour
         string _nickname = data[1]["nickName"];
 
         List<GameObject> lstPlayerCurrent = new List<GameObject>();
-        lstPlayerCurrent.Clear();
         // Each player's draws are counted apart, from the start notify of this round.
         bocOfPlayer[_nickname] = bocOfPlayer.GetValueOrDefault(_nickname) + 1;
 
@@ -1187,8 +1177,7 @@ public class XiDachManager : MonoBehaviour
             convertnumber = number.ToString();
         else if (number < 10000 && number >= 1000)
         {
-            string numberTemp = string.Empty;
-            numberTemp = (number).ToString();
+            string numberTemp = number.ToString();
             // Only four-digit values reach this branch, so the leading digit plus the remaining
             // three digits rebuilds the number with one separator.
             convertnumber = (number / 1000).ToString() + "," + numberTemp.Substring(1, numberTemp.Length - 1);
