@@ -34,26 +34,26 @@ public class MoneyTopHu : MonoBehaviour
 
     private bool isOpenTopHu = true;
 
-    private long temp = 0;
-    private long temp1 = 0;
-    private long temp2 = 0;
-    private long temp3 = 0;
-    private long temp4 = 0;
-    private long temp5 = 0;
-    private long temp6 = 0;
-    private long temp7 = 0;
-    private long temp8 = 0;
-    private long temp9 = 0;
-    private long temp10 = 0;
-    private long temp11 = 0;
-    private long temp12 = 0;
-    private long temp13 = 0;
-    private long temp14 = 0;
-    private long temp15 = 0;
-    private long temp16 = 0;
-    private long temp17 = 0;
-    private long temp18 = 0;
-    private long temp19 = 0;
+    private long huMiniPoker0 = 0;
+    private long huMiniPoker1 = 0;
+    private long huMiniPoker2 = 0;
+    private long huMiniBaCay0 = 0;
+    private long huMiniBaCay1 = 0;
+    private long huMiniBaCay2 = 0;
+    private long huCaoThap0 = 0;
+    private long huCaoThap1 = 0;
+    private long huCaoThap2 = 0;
+    private long huKimCuong0 = 0;
+    private long huKimCuong1 = 0;
+    private long huKimCuong2 = 0;
+    private long huBomTan0 = 0;
+    private long huBomTan1 = 0;
+    private long huBomTan2 = 0;
+    private long huTamQuoc0 = 0;
+    private long huTamQuoc1 = 0;
+    private long huTamQuoc2 = 0;
+    private long huCaoThap3 = 0;
+    private long huCaoThap4 = 0;
 
     private bool isChangeMoney = true;
     public void Listen()
@@ -78,46 +78,46 @@ public class MoneyTopHu : MonoBehaviour
         {
             if (btnOtherGame[0] != null)
             {
-                btnOtherGame[0].transform.GetChild(0).GetComponent<Text>().text = _toPrettyString(temp);
-                btnOtherGame[0].transform.GetChild(1).GetComponent<Text>().text = _toPrettyString(temp1);
-                btnOtherGame[0].transform.GetChild(2).GetComponent<Text>().text = _toPrettyString(temp2);
+                btnOtherGame[0].transform.GetChild(0).GetComponent<Text>().text = _toPrettyString(huMiniPoker0);
+                btnOtherGame[0].transform.GetChild(1).GetComponent<Text>().text = _toPrettyString(huMiniPoker1);
+                btnOtherGame[0].transform.GetChild(2).GetComponent<Text>().text = _toPrettyString(huMiniPoker2);
             }
 
             if (btnOtherGame[1] != null)
             {
-                btnOtherGame[1].transform.GetChild(0).GetComponent<Text>().text = _toPrettyString(temp3);
-                btnOtherGame[1].transform.GetChild(1).GetComponent<Text>().text = _toPrettyString(temp4);
-                btnOtherGame[1].transform.GetChild(2).GetComponent<Text>().text = _toPrettyString(temp5);
+                btnOtherGame[1].transform.GetChild(0).GetComponent<Text>().text = _toPrettyString(huMiniBaCay0);
+                btnOtherGame[1].transform.GetChild(1).GetComponent<Text>().text = _toPrettyString(huMiniBaCay1);
+                btnOtherGame[1].transform.GetChild(2).GetComponent<Text>().text = _toPrettyString(huMiniBaCay2);
             }
 
             if (btnOtherGame[2] != null)
             {
                 // This slot shows the third tweened value of this room, followed by raw indices 3
                 // and 4.
-                btnOtherGame[2].transform.GetChild(0).GetComponent<Text>().text = _toPrettyString(temp8);
-                btnOtherGame[2].transform.GetChild(1).GetComponent<Text>().text = _toPrettyString(temp18);
-                btnOtherGame[2].transform.GetChild(2).GetComponent<Text>().text = _toPrettyString(temp19);
+                btnOtherGame[2].transform.GetChild(0).GetComponent<Text>().text = _toPrettyString(huCaoThap2);
+                btnOtherGame[2].transform.GetChild(1).GetComponent<Text>().text = _toPrettyString(huCaoThap3);
+                btnOtherGame[2].transform.GetChild(2).GetComponent<Text>().text = _toPrettyString(huCaoThap4);
             }
 
             if (btnOtherGame[3] != null)
             {
-                btnOtherGame[3].transform.GetChild(0).GetComponent<Text>().text = _toPrettyString(temp9);
-                btnOtherGame[3].transform.GetChild(1).GetComponent<Text>().text = _toPrettyString(temp10);
-                btnOtherGame[3].transform.GetChild(2).GetComponent<Text>().text = _toPrettyString(temp11);
+                btnOtherGame[3].transform.GetChild(0).GetComponent<Text>().text = _toPrettyString(huKimCuong0);
+                btnOtherGame[3].transform.GetChild(1).GetComponent<Text>().text = _toPrettyString(huKimCuong1);
+                btnOtherGame[3].transform.GetChild(2).GetComponent<Text>().text = _toPrettyString(huKimCuong2);
             }
 
             if (btnOtherGame[4] != null)
             {
-                btnOtherGame[4].transform.GetChild(0).GetComponent<Text>().text = _toPrettyString(temp12);
-                btnOtherGame[4].transform.GetChild(1).GetComponent<Text>().text = _toPrettyString(temp13);
-                btnOtherGame[4].transform.GetChild(2).GetComponent<Text>().text = _toPrettyString(temp14);
+                btnOtherGame[4].transform.GetChild(0).GetComponent<Text>().text = _toPrettyString(huBomTan0);
+                btnOtherGame[4].transform.GetChild(1).GetComponent<Text>().text = _toPrettyString(huBomTan1);
+                btnOtherGame[4].transform.GetChild(2).GetComponent<Text>().text = _toPrettyString(huBomTan2);
             }
 
             if (btnOtherGame[5] != null)
             {
-                btnOtherGame[5].transform.GetChild(0).GetComponent<Text>().text = _toPrettyString(temp15);
-                btnOtherGame[5].transform.GetChild(1).GetComponent<Text>().text = _toPrettyString(temp16);
-                btnOtherGame[5].transform.GetChild(2).GetComponent<Text>().text = _toPrettyString(temp17);
+                btnOtherGame[5].transform.GetChild(0).GetComponent<Text>().text = _toPrettyString(huTamQuoc0);
+                btnOtherGame[5].transform.GetChild(1).GetComponent<Text>().text = _toPrettyString(huTamQuoc1);
+                btnOtherGame[5].transform.GetChild(2).GetComponent<Text>().text = _toPrettyString(huTamQuoc2);
             }
         }
 
@@ -287,173 +287,173 @@ public class MoneyTopHu : MonoBehaviour
         {
             JSONNode miniPokerRoom = dataJson[1]["miniPokerRoom"];
 
-            JSONNode jsonArray0 = miniPokerRoom[0];
+            JSONNode miniPokerVang = miniPokerRoom[0];
 
-            JSONNode jsonarray1 = miniPokerRoom[1];
+            JSONNode miniPokerBac = miniPokerRoom[1];
 
             List<List<long>> miniPokerRoomList = new List<List<long>>();
-            List<long> listTemp = new List<long>();
-            List<long> listTemp1 = new List<long>();
+            List<long> lstMiniPokerVang = new List<long>();
+            List<long> lstMiniPokerBac = new List<long>();
 
             // Both rows are read up to the length of row 1, so row 0 must have at least as many
             // entries. Each row needs at least 3 entries, since BetID reaches 2.
-            for (int i = 0; i < jsonarray1.Count; i++)
+            for (int i = 0; i < miniPokerBac.Count; i++)
             {
-                listTemp.Add(jsonArray0[i].AsLong);
-                listTemp1.Add(jsonarray1[i].AsLong);
+                lstMiniPokerVang.Add(miniPokerVang[i].AsLong);
+                lstMiniPokerBac.Add(miniPokerBac[i].AsLong);
                
             }
 
-            miniPokerRoomList.Add(listTemp);
-            miniPokerRoomList.Add(listTemp1);
+            miniPokerRoomList.Add(lstMiniPokerVang);
+            miniPokerRoomList.Add(lstMiniPokerBac);
 
            if(SceneManager.GetActiveScene().name == "TaiXiu")
             {
                 // Each tween moves the backing field from its current value to the new amount over
                 // 2 seconds. FixedUpdate copies the in-between values to the counters.
-                DOTween.To(() => temp, x => temp = x, jsonArray0[0].AsLong, 2);
-                DOTween.To(() => temp1, x => temp1 = x, jsonArray0[1].AsLong, 2);
-                DOTween.To(() => temp2, x => temp2 = x, jsonArray0[2].AsLong, 2);
+                DOTween.To(() => huMiniPoker0, x => huMiniPoker0 = x, miniPokerVang[0].AsLong, 2);
+                DOTween.To(() => huMiniPoker1, x => huMiniPoker1 = x, miniPokerVang[1].AsLong, 2);
+                DOTween.To(() => huMiniPoker2, x => huMiniPoker2 = x, miniPokerVang[2].AsLong, 2);
             }
             
 
             JSONNode miniBaCayRoom = dataJson[1]["miniBaCayRoom"];
 
-            JSONNode jsonArray2 = miniBaCayRoom[0];
+            JSONNode miniBaCayVang = miniBaCayRoom[0];
 
-            JSONNode jsonArray3 = miniBaCayRoom[1];
+            JSONNode miniBaCayBac = miniBaCayRoom[1];
 
 
             List<List<long>> miniBaCayRoomList = new List<List<long>>();
-            List<long> listTemp2 = new List<long>();
-            List<long> listTemp3 = new List<long>();
+            List<long> lstMiniBaCayVang = new List<long>();
+            List<long> lstMiniBaCayBac = new List<long>();
 
-            for (int i = 0; i < jsonArray3.Count; i++)
+            for (int i = 0; i < miniBaCayBac.Count; i++)
             {
-                listTemp2.Add(jsonArray2[i].AsLong);
-                listTemp3.Add(jsonArray3[i].AsLong);
+                lstMiniBaCayVang.Add(miniBaCayVang[i].AsLong);
+                lstMiniBaCayBac.Add(miniBaCayBac[i].AsLong);
             }
 
-            miniBaCayRoomList.Add(listTemp2);
-            miniBaCayRoomList.Add(listTemp3);
+            miniBaCayRoomList.Add(lstMiniBaCayVang);
+            miniBaCayRoomList.Add(lstMiniBaCayBac);
 
             if (SceneManager.GetActiveScene().name == "TaiXiu" && btnOtherGame[1]!=null)
             {
-                DOTween.To(() => temp3, x => temp3 = x, jsonArray2[0].AsLong, 2);
-                DOTween.To(() => temp4, x => temp4 = x, jsonArray2[1].AsLong, 2);
-                DOTween.To(() => temp5, x => temp5 = x, jsonArray2[2].AsLong, 2);
+                DOTween.To(() => huMiniBaCay0, x => huMiniBaCay0 = x, miniBaCayVang[0].AsLong, 2);
+                DOTween.To(() => huMiniBaCay1, x => huMiniBaCay1 = x, miniBaCayVang[1].AsLong, 2);
+                DOTween.To(() => huMiniBaCay2, x => huMiniBaCay2 = x, miniBaCayVang[2].AsLong, 2);
             }
             
 
             JSONNode miniCaoThapRoom = dataJson[1]["miniCaoThapRoom"];
 
-            JSONNode jsonArray4 = miniCaoThapRoom[0];
+            JSONNode miniCaoThapVang = miniCaoThapRoom[0];
 
-            JSONNode jsonArray5 = miniCaoThapRoom[1];
+            JSONNode miniCaoThapBac = miniCaoThapRoom[1];
 
             List<List<long>> miniCaoThapRoomList = new List<List<long>>();
-            List<long> listTemp4 = new List<long>();
-            List<long> listTemp5 = new List<long>();
+            List<long> lstMiniCaoThapVang = new List<long>();
+            List<long> lstMiniCaoThapBac = new List<long>();
 
-            for (int i = 0; i < jsonArray5.Count; i++)
+            for (int i = 0; i < miniCaoThapBac.Count; i++)
             {
-                listTemp4.Add(jsonArray4[i].AsLong);
-                listTemp5.Add(jsonArray5[i].AsLong);
+                lstMiniCaoThapVang.Add(miniCaoThapVang[i].AsLong);
+                lstMiniCaoThapBac.Add(miniCaoThapBac[i].AsLong);
             }
 
-            miniCaoThapRoomList.Add(listTemp4);
-            miniCaoThapRoomList.Add(listTemp5);
+            miniCaoThapRoomList.Add(lstMiniCaoThapVang);
+            miniCaoThapRoomList.Add(lstMiniCaoThapBac);
 
             if (SceneManager.GetActiveScene().name == "TaiXiu" &&  btnOtherGame[2] != null)
             {
-                DOTween.To(() => temp6, x => temp6 = x, jsonArray4[0].AsLong, 2);
-                DOTween.To(() => temp7, x => temp7 = x, jsonArray4[1].AsLong, 2);
-                DOTween.To(() => temp8, x => temp8 = x, jsonArray4[2].AsLong, 2);
+                DOTween.To(() => huCaoThap0, x => huCaoThap0 = x, miniCaoThapVang[0].AsLong, 2);
+                DOTween.To(() => huCaoThap1, x => huCaoThap1 = x, miniCaoThapVang[1].AsLong, 2);
+                DOTween.To(() => huCaoThap2, x => huCaoThap2 = x, miniCaoThapVang[2].AsLong, 2);
 
                 // Indices 3 and 4 are assigned at once without a tween, so those two counters jump
                 // straight to the new value.
-                temp18 = jsonArray4[3].AsLong;
-                temp19 = jsonArray4[4].AsLong;
+                huCaoThap3 = miniCaoThapVang[3].AsLong;
+                huCaoThap4 = miniCaoThapVang[4].AsLong;
             }
 
             JSONNode miniKimCuongRoom = dataJson[1]["miniKimCuongRoom"];
 
-            JSONNode jsonArray6 = miniKimCuongRoom[0];
+            JSONNode miniKimCuongVang = miniKimCuongRoom[0];
 
-            JSONNode jsonArray7 = miniKimCuongRoom[1];
+            JSONNode miniKimCuongBac = miniKimCuongRoom[1];
 
             List<List<long>> miniKimCuongRoomList = new List<List<long>>();
-            List<long> listTemp6 = new List<long>();
-            List<long> listTemp7 = new List<long>();
+            List<long> lstMiniKimCuongVang = new List<long>();
+            List<long> lstMiniKimCuongBac = new List<long>();
 
-            for (int i = 0; i < jsonArray7.Count; i++)
+            for (int i = 0; i < miniKimCuongBac.Count; i++)
             {
-                listTemp6.Add(jsonArray6[i].AsLong);
-                listTemp7.Add(jsonArray7[i].AsLong);
+                lstMiniKimCuongVang.Add(miniKimCuongVang[i].AsLong);
+                lstMiniKimCuongBac.Add(miniKimCuongBac[i].AsLong);
             }
 
-            miniKimCuongRoomList.Add(listTemp6);
-            miniKimCuongRoomList.Add(listTemp7);
+            miniKimCuongRoomList.Add(lstMiniKimCuongVang);
+            miniKimCuongRoomList.Add(lstMiniKimCuongBac);
 
             if (SceneManager.GetActiveScene().name == "TaiXiu" && btnOtherGame[3] != null)
             {
-                DOTween.To(() => temp9, x => temp9 = x, jsonArray6[0].AsLong, 2);
-                DOTween.To(() => temp10, x => temp10 = x, jsonArray6[1].AsLong, 2);
-                DOTween.To(() => temp11, x => temp11 = x, jsonArray6[2].AsLong, 2);
+                DOTween.To(() => huKimCuong0, x => huKimCuong0 = x, miniKimCuongVang[0].AsLong, 2);
+                DOTween.To(() => huKimCuong1, x => huKimCuong1 = x, miniKimCuongVang[1].AsLong, 2);
+                DOTween.To(() => huKimCuong2, x => huKimCuong2 = x, miniKimCuongVang[2].AsLong, 2);
             }
                 
 
             JSONNode miniBomTanRoom = dataJson[1]["miniBomTanRoom"];
 
-            JSONNode jsonArray8 = miniBomTanRoom[0];
+            JSONNode miniBomTanVang = miniBomTanRoom[0];
 
-            JSONNode jsonArray9 = miniBomTanRoom[1];
+            JSONNode miniBomTanBac = miniBomTanRoom[1];
 
             List<List<long>> miniBomTanRoomList = new List<List<long>>();
-            List<long> listTemp8 = new List<long>();
-            List<long> listTemp9 = new List<long>();
+            List<long> lstMiniBomTanVang = new List<long>();
+            List<long> lstMiniBomTanBac = new List<long>();
 
-            for (int i = 0; i < jsonArray9.Count; i++)
+            for (int i = 0; i < miniBomTanBac.Count; i++)
             {
-                listTemp8.Add(jsonArray8[i].AsLong);
-                listTemp9.Add(jsonArray9[i].AsLong);
+                lstMiniBomTanVang.Add(miniBomTanVang[i].AsLong);
+                lstMiniBomTanBac.Add(miniBomTanBac[i].AsLong);
             }
 
-            miniBomTanRoomList.Add(listTemp8);
-            miniBomTanRoomList.Add(listTemp9);
+            miniBomTanRoomList.Add(lstMiniBomTanVang);
+            miniBomTanRoomList.Add(lstMiniBomTanBac);
 
             if (SceneManager.GetActiveScene().name == "TaiXiu" && btnOtherGame[4] != null)
             {
-                DOTween.To(() => temp12, x => temp12 = x, jsonArray8[0].AsLong, 2);
-                DOTween.To(() => temp13, x => temp13 = x, jsonArray8[1].AsLong, 2);
-                DOTween.To(() => temp14, x => temp14 = x, jsonArray8[2].AsLong, 2);
+                DOTween.To(() => huBomTan0, x => huBomTan0 = x, miniBomTanVang[0].AsLong, 2);
+                DOTween.To(() => huBomTan1, x => huBomTan1 = x, miniBomTanVang[1].AsLong, 2);
+                DOTween.To(() => huBomTan2, x => huBomTan2 = x, miniBomTanVang[2].AsLong, 2);
             }
                 
 
             JSONNode miniTamQuocRoom = dataJson[1]["miniTamQuocRoom"];
 
-            JSONNode jsonArray10 = miniTamQuocRoom[0];
+            JSONNode miniTamQuocVang = miniTamQuocRoom[0];
 
-            JSONNode jsonArray11 = miniTamQuocRoom[1];
+            JSONNode miniTamQuocBac = miniTamQuocRoom[1];
 
             List<List<long>> miniTamQuocList = new List<List<long>>();
-            List<long> listTemp10 = new List<long>();
-            List<long> listTemp11 = new List<long>();
+            List<long> lstMiniTamQuocVang = new List<long>();
+            List<long> lstMiniTamQuocBac = new List<long>();
 
-            for (int i = 0; i < jsonArray11.Count; i++)
+            for (int i = 0; i < miniTamQuocBac.Count; i++)
             {
-                listTemp10.Add(jsonArray10[i].AsLong);
-                listTemp11.Add(jsonArray11[i].AsLong);
+                lstMiniTamQuocVang.Add(miniTamQuocVang[i].AsLong);
+                lstMiniTamQuocBac.Add(miniTamQuocBac[i].AsLong);
             }
 
-            miniTamQuocList.Add(listTemp10);
-            miniTamQuocList.Add(listTemp11);
+            miniTamQuocList.Add(lstMiniTamQuocVang);
+            miniTamQuocList.Add(lstMiniTamQuocBac);
 
             if (SceneManager.GetActiveScene().name == "TaiXiu" && btnOtherGame[5] != null)
             {
-                DOTween.To(() => temp15, x => temp15 = x, jsonArray10[0].AsLong, 2);
-                DOTween.To(() => temp16, x => temp16 = x, jsonArray10[1].AsLong, 2);
-                DOTween.To(() => temp17, x => temp17 = x, jsonArray10[2].AsLong, 2);
+                DOTween.To(() => huTamQuoc0, x => huTamQuoc0 = x, miniTamQuocVang[0].AsLong, 2);
+                DOTween.To(() => huTamQuoc1, x => huTamQuoc1 = x, miniTamQuocVang[1].AsLong, 2);
+                DOTween.To(() => huTamQuoc2, x => huTamQuoc2 = x, miniTamQuocVang[2].AsLong, 2);
             }
                 
 
@@ -543,26 +543,26 @@ public class MoneyTopHu : MonoBehaviour
 
         for(int j = 0; j < dataJson[1]["noHuInfos"].Count;j++)
         {
-            GameObject temp = Instantiate(topHuListItem);
+            GameObject item = Instantiate(topHuListItem);
             // SetParent keeps the world transform by default, so the scale is reset to keep
             // the item at its prefab size under a scaled canvas.
-            temp.transform.SetParent(topHuListContent.transform);
-            temp.transform.localScale = Vector3.one;
+            item.transform.SetParent(topHuListContent.transform);
+            item.transform.localScale = Vector3.one;
             // STT shows a 1-based rank that follows the server's order.
-            temp.transform.Find("STT").GetComponent<Text>().text = (j + 1) + string.Empty;
-            temp.transform.Find("money").GetComponent<Text>().text = GameManager.instance._toPrettyString(dataJson[1]["noHuInfos"][j]["money"].AsLong);
-            temp.transform.Find("game").GetComponent<Text>().text = dataJson[1]["noHuInfos"][j]["game"];
-            temp.transform.Find("nickname").GetComponent<Text>().text = dataJson[1]["noHuInfos"][j]["nickname"];
-            temp.transform.Find("time").GetComponent<Text>().text = dataJson[1]["noHuInfos"][j]["time"];
+            item.transform.Find("STT").GetComponent<Text>().text = (j + 1) + string.Empty;
+            item.transform.Find("money").GetComponent<Text>().text = GameManager.instance._toPrettyString(dataJson[1]["noHuInfos"][j]["money"].AsLong);
+            item.transform.Find("game").GetComponent<Text>().text = dataJson[1]["noHuInfos"][j]["game"];
+            item.transform.Find("nickname").GetComponent<Text>().text = dataJson[1]["noHuInfos"][j]["nickname"];
+            item.transform.Find("time").GetComponent<Text>().text = dataJson[1]["noHuInfos"][j]["time"];
             // Even rows get a transparent background and odd rows an opaque one, which stripes
             // the list.
             if (j % 2 == 0)
             {
-                temp.GetComponent<Image>().color = new Color32(255, 255, 255, 0);
+                item.GetComponent<Image>().color = new Color32(255, 255, 255, 0);
             }
             else
             {
-                temp.GetComponent<Image>().color = new Color32(255, 255, 255, 255);
+                item.GetComponent<Image>().color = new Color32(255, 255, 255, 255);
 
             }
         }
