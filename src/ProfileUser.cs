@@ -256,12 +256,12 @@ public class ProfileUser : MonoBehaviour
 
     public static void OnLogOut(Socket socket, Packet packet, params object[] args)
     {
-        var status = JSON.Parse(packet.ToString());
+        var result = JSON.Parse(packet.ToString());
 
-        Debug.Log(status);
+        Debug.Log(result);
         Debug.Log("Logout !!!");
-        int s = status[1]["status"].AsInt;
-        if (s == 0)
+        int status = result[1]["status"].AsInt;
+        if (status == 0)
         {
             SceneManager.LoadScene(0);
             PlayerPrefs.SetInt("LogInStatus", 0);
@@ -312,16 +312,16 @@ public class ProfileUser : MonoBehaviour
 
     private void OnChangePassword(Socket socket, Packet packet, params object[] args)
     {
-        var status = JSON.Parse(packet.ToString());
-        Debug.Log(status);
+        var result = JSON.Parse(packet.ToString());
+        Debug.Log(result);
         // Every reply is parsed as a Socket.IO array: index 0 is the event name and index 1 the
         // payload. Status 0 means success.
-        int s = status[1]["status"].AsInt;
+        int status = result[1]["status"].AsInt;
         if (GameManager.instance.panelLoadingWhenLogIn != null)
         {
             GameManager.instance.panelLoadingWhenLogIn.SetActive(false);
         }
-        if (s == 0)
+        if (status == 0)
         {
             if (txtMKcu != null)
             {
@@ -344,7 +344,7 @@ public class ProfileUser : MonoBehaviour
         }
 
         UIManager.Instance.ActiveObject(UIManager.Instance.panelDialog);
-        UIManager.Instance.txtLog.text = status[1]["message"];
+        UIManager.Instance.txtLog.text = result[1]["message"];
     }
 
     // Button hien phanel Chuyen Tien
@@ -442,20 +442,20 @@ public class ProfileUser : MonoBehaviour
 
     public void ENTER_CODE_TRANSFER_MONEY(Socket socket, Packet packet, params object[] args)
     {
-        var status = JSON.Parse(packet.ToString());
+        var result = JSON.Parse(packet.ToString());
 
-        Debug.Log(status);
+        Debug.Log(result);
 
-        int s = status[1]["status"].AsInt;
+        int status = result[1]["status"].AsInt;
 
         UIManager.Instance.ActiveObject(UIManager.Instance.panelDialog);
 
-        UIManager.Instance.txtLog.text = status[1]["message"];
+        UIManager.Instance.txtLog.text = result[1]["message"];
         // On success the transfer inputs are cleared and the confirmation dialog is closed. On
         // failure they are kept so the user can correct them.
-        if (s == 0)
+        if (status == 0)
         {
-            GameManager.instance.StoreDiamond(status[1]);
+            GameManager.instance.StoreDiamond(result[1]);
             if (tenNguoiNhan != null)
             {
                 tenNguoiNhan.text = string.Empty;
@@ -489,17 +489,17 @@ public class ProfileUser : MonoBehaviour
 
             UIManager.Instance.ActiveObject(UIManager.Instance.panelDialog);
 
-            UIManager.Instance.txtLog.text = status[1]["message"];
+            UIManager.Instance.txtLog.text = result[1]["message"];
         }
     }
 
     private void TRANSFER_MONEY(Socket socket, Packet packet, params object[] args)
     {
-        var status = JSON.Parse(packet.ToString());
+        var result = JSON.Parse(packet.ToString());
 
-        Debug.Log(status);
-        int s = status[1]["status"].AsInt;
-        if (s == 0)
+        Debug.Log(result);
+        int status = result[1]["status"].AsInt;
+        if (status == 0)
         {
             UIManager.Instance.ActiveObject(UIManager.Instance.panelDialog);
             UIManager.Instance.txtLog.text = "Lấy mã OTP thành công";
@@ -509,7 +509,7 @@ public class ProfileUser : MonoBehaviour
         {
             UIManager.Instance.ActiveObject(UIManager.Instance.panelDialog);
 
-            UIManager.Instance.txtLog.text =status[1]["message"];
+            UIManager.Instance.txtLog.text =result[1]["message"];
             getOtpChuyenTienButton.gameObject.SetActive(true);
         }
     }
@@ -585,16 +585,16 @@ public class ProfileUser : MonoBehaviour
 
     private void OnRegisterPhone(Socket socket, Packet packet, params object[] args)
     {
-        var status = JSON.Parse(packet.ToString());
-        if (status != null)
+        var result = JSON.Parse(packet.ToString());
+        if (result != null)
         {
-            Debug.Log(status);
+            Debug.Log(result);
         }
 
-        int s = status[1]["status"].AsInt;
+        int status = result[1]["status"].AsInt;
 
 
-        if (s == 0)
+        if (status == 0)
         {
             // The number is read from the input when the success reply arrives. The code step then
             // sends this saved number, not whatever is in the field later.
@@ -608,22 +608,22 @@ public class ProfileUser : MonoBehaviour
         {
             UIManager.Instance.ActiveObject(UIManager.Instance.panelDialog);
 
-            UIManager.Instance.txtLog.text = status[1]["message"];
+            UIManager.Instance.txtLog.text = result[1]["message"];
         }
     }
 
     private void OnEnterCodeRegisterPhone(Socket socket, Packet packet, params object[] args)
     {
-        var status = JSON.Parse(packet.ToString());
-        if (status != null)
+        var result = JSON.Parse(packet.ToString());
+        if (result != null)
         {
-            Debug.Log(status);
+            Debug.Log(result);
         }
 
-        int s = status[1]["status"].AsInt;
+        int status = result[1]["status"].AsInt;
 
 
-        if (s == 0)
+        if (status == 0)
         {
             if (panelNhapCodeXacThuc != null)
             {
@@ -643,7 +643,7 @@ public class ProfileUser : MonoBehaviour
         {
             UIManager.Instance.ActiveObject(UIManager.Instance.panelDialog);
 
-            UIManager.Instance.txtLog.text = status[1]["message"];
+            UIManager.Instance.txtLog.text = result[1]["message"];
         }
     }
     #endregion phone register
@@ -712,24 +712,24 @@ public class ProfileUser : MonoBehaviour
 
     private void ADD_DIAMOND_SAFE(Socket socket, Packet packet, params object[] args)
     {
-        var status = JSON.Parse(packet.ToString());
-        if (status != null)
+        var result = JSON.Parse(packet.ToString());
+        if (result != null)
         {
-            Debug.Log(status);
+            Debug.Log(result);
         }
 
-        int s = status[1]["status"].AsInt;
+        int status = result[1]["status"].AsInt;
 
 
-        if (s == 0)
+        if (status == 0)
         {
             UIManager.Instance.ActiveObject(UIManager.Instance.panelDialog);
             UIManager.Instance.txtLog.text = "Thành công";
 
             // The server's new safe balance is stored as a string under "diamondSafe". Both safe
             // panels read it from there when they open.
-            PlayerPrefs.SetString("diamondSafe", status[1]["diamondSafe"]);
-            GameManager.instance.StoreDiamond(status[1]);
+            PlayerPrefs.SetString("diamondSafe", result[1]["diamondSafe"]);
+            GameManager.instance.StoreDiamond(result[1]);
 
             GameManager.instance.diamondSafe.text = GameManager.instance._toPrettyString(long.Parse(PlayerPrefs.GetString("diamondSafe")));
         }
@@ -737,28 +737,28 @@ public class ProfileUser : MonoBehaviour
         {
             UIManager.Instance.ActiveObject(UIManager.Instance.panelDialog);
 
-            UIManager.Instance.txtLog.text = status[1]["message"];
+            UIManager.Instance.txtLog.text = result[1]["message"];
         }
     }
 
     private void GET_OTP_DIAMOND_SAFE(Socket socket, Packet packet, params object[] args)
     {
-        var status = JSON.Parse(packet.ToString());
-        if (status != null)
+        var result = JSON.Parse(packet.ToString());
+        if (result != null)
         {
-            Debug.Log(status);
+            Debug.Log(result);
         }
 
-        int s = status[1]["status"].AsInt;
+        int status = result[1]["status"].AsInt;
 
 
-        if (s != 0)
+        if (status != 0)
         {
             getOtpButton.SetActive(true);
 
             UIManager.Instance.ActiveObject(UIManager.Instance.panelDialog);
 
-            UIManager.Instance.txtLog.text = status[1]["message"];
+            UIManager.Instance.txtLog.text = result[1]["message"];
         }
 
     }
@@ -779,14 +779,14 @@ public class ProfileUser : MonoBehaviour
     private void GET_MONEY_TRANSFER_LOG(Socket socket, Packet packet, params object[] args)
     {
 
-        var status = JSON.Parse(packet.ToString());
+        var result = JSON.Parse(packet.ToString());
        
-        if (status == null)
+        if (result == null)
         {
             return;
         }
         
-        Debug.Log(status);
+        Debug.Log(result);
 
         if (moneyChangeLogPanel == null)
         {
@@ -794,12 +794,12 @@ public class ProfileUser : MonoBehaviour
         }
 
         // An empty log returns here and leaves the list as it was cleared when the panel opened.
-        if (status[1]["transferLogInfos"].Count == 0)
+        if (result[1]["transferLogInfos"].Count == 0)
         {
             return;
         }
 
-        for (int i = 0; i < status[1]["transferLogInfos"].Count; i++)
+        for (int i = 0; i < result[1]["transferLogInfos"].Count; i++)
         {
             // The item prefab must have an Image and children named fromNickname, toNickname,
             // diamondTransfer, fee, diamondRev, time and content. Otherwise Find returns null
@@ -807,13 +807,13 @@ public class ProfileUser : MonoBehaviour
             GameObject item = Instantiate(moneyChangeLogItem);
             item.transform.SetParent(moneyChangeLogContent.transform);
             item.transform.localScale = Vector3.one;
-            item.transform.Find("fromNickname").GetComponent<Text>().text = status[1]["transferLogInfos"][i]["fromNickname"];
-            item.transform.Find("toNickname").GetComponent<Text>().text = status[1]["transferLogInfos"][i]["toNickname"];
-            item.transform.Find("diamondTransfer").GetComponent<Text>().text = GameManager.instance._toPrettyString(status[1]["transferLogInfos"][i]["diamondTransfer"].AsLong);
-            item.transform.Find("fee").GetComponent<Text>().text = GameManager.instance._toPrettyString(status[1]["transferLogInfos"][i]["fee"].AsLong);
-            item.transform.Find("diamondRev").GetComponent<Text>().text = GameManager.instance._toPrettyString(status[1]["transferLogInfos"][i]["diamondRev"].AsLong);
-            item.transform.Find("time").GetComponent<Text>().text = status[1]["transferLogInfos"][i]["time"];
-            item.transform.Find("content").GetComponent<Text>().text = status[1]["transferLogInfos"][i]["content"];
+            item.transform.Find("fromNickname").GetComponent<Text>().text = result[1]["transferLogInfos"][i]["fromNickname"];
+            item.transform.Find("toNickname").GetComponent<Text>().text = result[1]["transferLogInfos"][i]["toNickname"];
+            item.transform.Find("diamondTransfer").GetComponent<Text>().text = GameManager.instance._toPrettyString(result[1]["transferLogInfos"][i]["diamondTransfer"].AsLong);
+            item.transform.Find("fee").GetComponent<Text>().text = GameManager.instance._toPrettyString(result[1]["transferLogInfos"][i]["fee"].AsLong);
+            item.transform.Find("diamondRev").GetComponent<Text>().text = GameManager.instance._toPrettyString(result[1]["transferLogInfos"][i]["diamondRev"].AsLong);
+            item.transform.Find("time").GetComponent<Text>().text = result[1]["transferLogInfos"][i]["time"];
+            item.transform.Find("content").GetComponent<Text>().text = result[1]["transferLogInfos"][i]["content"];
             // Rows alternate between transparent (even index) and opaque white (odd index) to
             // stripe the list.
             if (i % 2 == 0)
@@ -832,22 +832,22 @@ public class ProfileUser : MonoBehaviour
 
     private void GET_DIAMOND_SAFE(Socket socket, Packet packet, params object[] args)
     {
-        var status = JSON.Parse(packet.ToString());
-        if (status != null)
+        var result = JSON.Parse(packet.ToString());
+        if (result != null)
         {
-            Debug.Log(status);
+            Debug.Log(result);
         }
 
-        int s = status[1]["status"].AsInt;
+        int status = result[1]["status"].AsInt;
 
 
-        if (s == 0)
+        if (status == 0)
         {
             UIManager.Instance.ActiveObject(UIManager.Instance.panelDialog);
             UIManager.Instance.txtLog.text = "Thành công";
 
-            PlayerPrefs.SetString("diamondSafe", status[1]["diamondSafe"]);
-            GameManager.instance.StoreDiamond(status[1]);
+            PlayerPrefs.SetString("diamondSafe", result[1]["diamondSafe"]);
+            GameManager.instance.StoreDiamond(result[1]);
 
             GameManager.instance.diamondSafe.text = GameManager.instance._toPrettyString(long.Parse(PlayerPrefs.GetString("diamondSafe")));
 
@@ -862,7 +862,7 @@ public class ProfileUser : MonoBehaviour
 
             UIManager.Instance.ActiveObject(UIManager.Instance.panelDialog);
 
-            UIManager.Instance.txtLog.text = status[1]["message"];
+            UIManager.Instance.txtLog.text = result[1]["message"];
         }
     }
 
@@ -977,19 +977,19 @@ public class ProfileUser : MonoBehaviour
 
     private void get_details_nickname(Socket socket, Packet packet, params object[] args)
     {
-        var status = JSON.Parse(packet.ToString());
+        var result = JSON.Parse(packet.ToString());
 
-        if (status == null)
+        if (result == null)
         {
             return;
         }
 
-        int s = status[1]["status"].AsInt;
+        int status = result[1]["status"].AsInt;
 
 
-        if (s == 0)
+        if (status == 0)
         {
-            JSONNode userInfo = status[1]["userInfo"];
+            JSONNode userInfo = result[1]["userInfo"];
             string nickname = userInfo["nickname"];
             // The userId kept here is used by lock and unlock and by all the game history buttons.
             // Before the first successful reply it is null.
@@ -1042,24 +1042,24 @@ public class ProfileUser : MonoBehaviour
         {
             UIManager.Instance.ActiveObject(UIManager.Instance.panelDialog);
 
-            UIManager.Instance.txtLog.text = status[1]["message"];
+            UIManager.Instance.txtLog.text = result[1]["message"];
             _closeChiTietNicknamePanel();
         }
     }
 
     private void change_user_state(Socket socket, Packet packet, params object[] args)
     {
-        var status = JSON.Parse(packet.ToString());
+        var result = JSON.Parse(packet.ToString());
 
-        if (status == null)
+        if (result == null)
         {
             return;
         }
 
-        int s = status[1]["status"].AsInt;
+        int status = result[1]["status"].AsInt;
 
 
-        if (s == 0)
+        if (status == 0)
         {
             // On success the details are requested again, so the panel shows the new state. The
             // request uses tenNguoiNhan.text, which must still hold the same nickname.
@@ -1068,7 +1068,7 @@ public class ProfileUser : MonoBehaviour
         else
         {
             UIManager.Instance.ActiveObject(UIManager.Instance.panelDialog);
-            UIManager.Instance.txtLog.text = status[1]["message"];
+            UIManager.Instance.txtLog.text = result[1]["message"];
             // A failed state change closes the details panel, so stale lock or unlock buttons are
             // not left on screen.
             _closeChiTietNicknamePanel();
