@@ -86,10 +86,10 @@ public class KimCuongManager : MonoBehaviour
     private int dem;
 
     private float timer = 2.5f;
-    private int t;
-    private int t1;
-    private int t2;
-    private int t3;
+    private int countdownQuay;
+    private int stopScroll_0;
+    private int stopScroll_1;
+    private int stopScroll_2;
     Vector3 posEnable = Vector3.zero;
     Vector3 posDisable = new Vector3(0, 2000, 0);
     private bool isQuayNhanh;
@@ -108,10 +108,10 @@ public class KimCuongManager : MonoBehaviour
         isChangeRoomType = true;
         isTuQuay = true;
         isQuayNhanh = false;
-        t = 100;
-        t1 = 70;
-        t2 = 40;
-        t3 = 10;
+        countdownQuay = 100;
+        stopScroll_0 = 70;
+        stopScroll_1 = 40;
+        stopScroll_2 = 10;
         JoinRoom();
         isXong = true;
         dem = 0;
@@ -727,18 +727,18 @@ public class KimCuongManager : MonoBehaviour
         isQuayNhanh = !isQuayNhanh;
         if (isQuayNhanh)
         {
-            t = 100;
-            t1 = 70;
-            t2 = 40;
-            t3 = 10;
+            countdownQuay = 100;
+            stopScroll_0 = 70;
+            stopScroll_1 = 40;
+            stopScroll_2 = 10;
             _btnQuayNhanh.transform.GetChild(0).gameObject.SetActive(true);
         }
         else
         {
-            t = 50;
-            t1 = 40;
-            t2 = 20;
-            t3 = 10;
+            countdownQuay = 50;
+            stopScroll_0 = 40;
+            stopScroll_1 = 20;
+            stopScroll_2 = 10;
             _btnQuayNhanh.transform.GetChild(0).gameObject.SetActive(false);
         }
     }

@@ -156,12 +156,12 @@ public class LogIn : MonoBehaviour
 	void SYSTEM_MAINTENANCE_NOTIFY(Socket socket, Packet packet, params object[] args)
 	{
 		var result = JSON.Parse(packet.ToString());
-		GameObject close_panel_Dialog = GameObject.Find("Panel_Dialog");
+		GameObject panel_Dialog = GameObject.Find("Panel_Dialog");
 
-		if (close_panel_Dialog != null)
+		if (panel_Dialog != null)
 		{
-			close_panel_Dialog.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
-			close_panel_Dialog.transform.GetChild(0).GetChild(2).GetComponent<Text>().text = result[1]["message"];
+			panel_Dialog.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
+			panel_Dialog.transform.GetChild(0).GetChild(2).GetComponent<Text>().text = result[1]["message"];
 		}
 
 		Debug.Log(result);
@@ -220,9 +220,9 @@ public class LogIn : MonoBehaviour
 	{
 		var result = JSON.Parse(packet.ToString());
 		Debug.Log(result);
-		int status1 = result[1]["status"].AsInt;
+		int status = result[1]["status"].AsInt;
 
-		if (status1 == 0)
+		if (status == 0)
 		{
 			var info = result[1]["userInfo"];
 

@@ -88,11 +88,11 @@ public class Managers : MonoBehaviour {
         // online with the socket open.
         if (InternetConnection.InternetActive () == false) {
 
-            if (temp == null) {
-                temp = Instantiate (panelReconnecting, Vector3.zero, Quaternion.identity,
+            if (panelReconnectingCopy == null) {
+                panelReconnectingCopy = Instantiate (panelReconnecting, Vector3.zero, Quaternion.identity,
                     GameObject.Find ("Canvas").gameObject.transform);
-                temp.GetComponent<RectTransform> ().localPosition = Vector3.zero;
-                temp.SetActive (true);
+                panelReconnectingCopy.GetComponent<RectTransform> ().localPosition = Vector3.zero;
+                panelReconnectingCopy.SetActive (true);
             }
         } else if (manager != null && manager.State.Equals (SocketManager.States.Open)) {
             HidePanelReconnecting ();
@@ -104,7 +104,7 @@ public class Managers : MonoBehaviour {
     }
 
     public SocketManager manager;
-    private GameObject temp;
+    private GameObject panelReconnectingCopy;
 
     public void ConnectServer(string _s)
     {
@@ -132,20 +132,20 @@ public class Managers : MonoBehaviour {
     }
 
     void ShowPanelReconnecting () {
-        if (temp != null) {
-            temp.SetActive (true);
+        if (panelReconnectingCopy != null) {
+            panelReconnectingCopy.SetActive (true);
         } else {
-            temp = Instantiate (panelReconnecting, Vector3.zero, Quaternion.identity,
+            panelReconnectingCopy = Instantiate (panelReconnecting, Vector3.zero, Quaternion.identity,
                 GameObject.Find ("Canvas").gameObject.transform);
-            temp.GetComponent<RectTransform> ().localPosition = Vector3.zero;
-            temp.SetActive (true);
+            panelReconnectingCopy.GetComponent<RectTransform> ().localPosition = Vector3.zero;
+            panelReconnectingCopy.SetActive (true);
         }
     }
     void HidePanelReconnecting () {
-        if (temp != null) {
+        if (panelReconnectingCopy != null) {
             // The template is hidden too, since Start may have shown it directly.
             panelReconnecting.SetActive (false);
-            temp.SetActive (false);
+            panelReconnectingCopy.SetActive (false);
         }
     }
 

@@ -76,10 +76,10 @@ public class PlayerObj : MonoBehaviour
         }
     }
 
-    public void SetHostRoom(int a)
+    public void SetHostRoom(int isHost)
     {
         // Only 1 shows the host hat; any other value hides it.
-        if (a == 1)
+        if (isHost == 1)
         {
             hatOfHost.SetActive(true);
         }

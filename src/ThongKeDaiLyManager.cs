@@ -121,40 +121,40 @@ public class ThongKeDaiLyManager : MonoBehaviour
         }
         // It is hidden before parsing so it also closes on an error status or an empty list.
         UIManager.Instance.DeActiveObject(UIManager.Instance.panelLoading);
-        JSONNode j = SimpleJSON.JSON.Parse(packet.ToString());
-        if(j != null)
+        JSONNode data = SimpleJSON.JSON.Parse(packet.ToString());
+        if(data != null)
         {
-            Debug.Log(j);
+            Debug.Log(data);
         }
         // The packet text parses to an array whose element 1 holds the response object.
-        int status = j[1]["status"].AsInt;
+        int status = data[1]["status"].AsInt;
         if (status == 0)
         {
-            if (j[1]["agencyTransferDiamondInfos"].Count == 0)
+            if (data[1]["agencyTransferDiamondInfos"].Count == 0)
             {
                 // Old rows are already destroyed, so an empty result leaves the list blank.
                 return;
             }
-            for (int j2 = 0; j2 < j[1]["agencyTransferDiamondInfos"].Count; j2++)
+            for (int i = 0; i < data[1]["agencyTransferDiamondInfos"].Count; i++)
             {
-                GameObject g = Instantiate(itemThongKePanel);
-                g.transform.SetParent(content.transform);
+                GameObject item = Instantiate(itemThongKePanel);
+                item.transform.SetParent(content.transform);
                 // SetParent keeps the world scale by default, so the local scale is reset
                 // afterwards.
-                g.transform.localScale = Vector3.one;
-                string a = j[1]["agencyTransferDiamondInfos"][j2]["time"];
-                Debug.Log("IN RA O DAY = " + a);
-                g.transform.Find("timeText").GetComponent<UnityEngine.UI.Text>().text = j[1]["agencyTransferDiamondInfos"][j2]["time"];
-                g.transform.Find("diamondText").GetComponent<UnityEngine.UI.Text>().text = GameManager.instance._toPrettyString(j[1]["agencyTransferDiamondInfos"][j2]["diamond"].AsLong);
+                item.transform.localScale = Vector3.one;
+                string time = data[1]["agencyTransferDiamondInfos"][i]["time"];
+                Debug.Log("IN RA O DAY = " + time);
+                item.transform.Find("timeText").GetComponent<UnityEngine.UI.Text>().text = time;
+                item.transform.Find("diamondText").GetComponent<UnityEngine.UI.Text>().text = GameManager.instance._toPrettyString(data[1]["agencyTransferDiamondInfos"][i]["diamond"].AsLong);
                 // Even rows are transparent and odd rows opaque white, giving alternating
                 // shading that starts with a clear row.
-                if(j2%2 == 0)
+                if(i%2 == 0)
                 {
-                    g.GetComponent<UnityEngine.UI.Image>().color = new Color32(255, 255, 255, 0);
+                    item.GetComponent<UnityEngine.UI.Image>().color = new Color32(255, 255, 255, 0);
                 }
                 else
                 {
-                    g.GetComponent<UnityEngine.UI.Image>().color = new Color32(255, 255, 255, 255);
+                    item.GetComponent<UnityEngine.UI.Image>().color = new Color32(255, 255, 255, 255);
                 }
             }
         }
@@ -162,7 +162,7 @@ public class ThongKeDaiLyManager : MonoBehaviour
         {
             // A non-zero status shows the server's message in the dialog instead of rows.
             UIManager.Instance.ActiveObject(UIManager.Instance.panelDialog);
-            UIManager.Instance.txtLog.text = j[1]["message"];
+            UIManager.Instance.txtLog.text = data[1]["message"];
         }
     }
 }

@@ -72,18 +72,18 @@ public class XDRoomObj : MonoBehaviour
 
     public string _toPrettyString(long number)
     {
-        string retunrUnit = string.Empty;
+        string prettyString = string.Empty;
 
         if (number != 0)
         {
             // "#,0" groups digits: 1500000 gives "1,500,000", 5 gives "5".
-            retunrUnit = string.Format("{0:#,0}", number);
+            prettyString = string.Format("{0:#,0}", number);
         }
         else
         {
-            retunrUnit = "0";
+            prettyString = "0";
         }
 
-        return retunrUnit.Trim();
+        return prettyString.Trim();
     }
 }

@@ -32,9 +32,6 @@ public class XiDachManager : MonoBehaviour
 
     [Header("Card")]
     public List<Sprite> lstCard = new List<Sprite>();
-    /// <summary>
-    /// GameRoomList stores its argument in roomType; room-list, join, ready and draw requests send it.
-    /// </summary>
     List<int> lstCardResultFromServer = new List<int>();
 
     [Header("Player")]
@@ -68,7 +65,7 @@ public class XiDachManager : MonoBehaviour
     int isReadyAll;
     int _index;
     int moneyWin;
-    string name1;
+    string finishNickname;
     bool chiaxong = false;
     List<GameObject> _lstPlayerCurrent = new List<GameObject>();
     float currCountdownValue;
@@ -108,9 +105,12 @@ public class XiDachManager : MonoBehaviour
         Managers.instance.ClientListenEventFromServer("xi_dach_state_change", OnXiDachStateChange);
     }
 
-    public void GameRoomList(int gametype)
+    /// <summary>
+    /// Stores its argument in roomType; room-list, join, ready and draw requests send it.
+    /// </summary>
+    public void GameRoomList(int _roomType)
     {
-        roomType = gametype;
+        roomType = _roomType;
 
         var data = new Dictionary<string, object>();
         data.Add("roomType", roomType);
@@ -1020,7 +1020,7 @@ public class XiDachManager : MonoBehaviour
         isReadyPlayer = 0;
         for (int i = 0; i < gamePlayerInfos.Count; i++)
         {
-            name1 = gamePlayerInfos[i]["nickname"];
+            finishNickname = gamePlayerInfos[i]["nickname"];
             var cardInfos = gamePlayerInfos[i]["cardInfos"];
             string result = gamePlayerInfos[i]["result"];
 
@@ -1029,7 +1029,7 @@ public class XiDachManager : MonoBehaviour
             {
                 if (lstPlayer[j].activeInHierarchy)
                 {
-                    if (lstPlayer[j].GetComponent<XDPlayerObj>().nickname == name1)
+                    if (lstPlayer[j].GetComponent<XDPlayerObj>().nickname == finishNickname)
                     {
                         if (lstPlayer[j] == null)
                         {
