@@ -140,14 +140,7 @@ public class DoProgress : MonoBehaviour
         taiXiuPutted.Add("xiu", GameManager.instance.currentDepositsXiu);
         // roomType is the current gold/silver room (convertMoney, 0 or 1). convertMoney() flips it
         // when the player switches rooms.
-        if (GameManager.instance.convertMoney == 0)
-        {
-            data.Add("roomType", GameManager.instance.convertMoney);
-        }
-        else
-        {
-            data.Add("roomType", GameManager.instance.convertMoney);
-        }
+        data.Add("roomType", GameManager.instance.convertMoney);
         data.Add("taiXiuPutted", taiXiuPutted);
         Debug.Log("data = " + data);
         Managers.Instance.ClientSendEventToServer("tai_xiu_put", data);
