@@ -22,7 +22,7 @@ public class InfoNumberElement : MonoBehaviour
             {
                 // Range(0, 255) with ints excludes 255, so each channel is 0–254. Alpha 150 keeps
                 // the tile partly see-through.
-                this.gameObject.GetComponent<Image>().color = new Color32(byte.Parse(Random.Range(0, 255).ToString()), byte.Parse(Random.Range(0, 255).ToString()), byte.Parse(Random.Range(0, 255).ToString()),150);
+                this.gameObject.GetComponent<Image>().color = new Color32((byte)Random.Range(0, 255), (byte)Random.Range(0, 255), (byte)Random.Range(0, 255),150);
             }
             else
             {
