@@ -153,7 +153,7 @@ namespace ConsoleHost
 
         object Make(System.Type t, string name, Component owner, string key)
         {
-            if (t == typeof(Sprite)) { Sprite s = Sprite.Create(new Texture2D(8, 8) { name = name }, new Rect(0, 0, 8, 8), new Vector2(0, 0)); s.name = name; return s; }
+            if (t == typeof(Sprite)) { Sprite s = Sprite.Create(new Texture2D(8, 8) { name = name }, new Rect(0, 0, 8, 8), Vector2.zero); s.name = name; return s; }
             if (typeof(Texture).IsAssignableFrom(t)) return new Texture2D(8, 8) { name = name };
             if (t.Assembly == GameAssembly)
             {
